@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using LitJson;
+
+public class Read_Level_Json_Script : ReadJson_Script
+{
+
+    public Read_Level_Json_Script(String fileName)
+        : base(fileName)
+    {
+
+    }
+
+    public Level Load_Setting_Level(int lvl)
+    {
+        Level result = null;
+        // Level numbers start at 1 but the JSON array is zero-based; level 1 reads entry 0.
+        lvl--;
+
+        if (jsonData.Count > 0 && lvl < jsonData.Count)
+        {
+            result = new Level();
+
+            try
+            {
+                // Loaded first, so if a later field throws the level still has its chapter.
+                result.Load_Chapter_Setting(lvl);
+
+                result.Condition_Win = this.getData(jsonData[lvl], "conditionwin") != null ? this.getData(jsonData[lvl], "conditionwin").ToString() : null;
+                result.Possition_Special = this.getData(jsonData[lvl], "position_special") != null ? this.getData(jsonData[lvl], "position_special").ToString() : null;
+                result.Berry_Worm = this.getData(jsonData[lvl], "berry_worm") != null ? this.getData(jsonData[lvl], "berry_worm").ToString() : null;
+                result.Sprite_Bel = this.getData(jsonData[lvl], "bel") != null ? this.getData(jsonData[lvl], "bel").ToString() : null;
+                result.Percent_Random = this.getData(jsonData[lvl], "percent_random") != null ? this.getData(jsonData[lvl], "percent_random").ToString() : null;
+                result.Array_Berry_Init = this.getJsonData(jsonData[lvl], "berry_init") != null ? this.getJsonData(jsonData[lvl], "berry_init") : null;
+
+            }
+            catch { }
+
+        }
+        // Null when the level number is past the end of the file.
+        return result;
+    }
+}
