@@ -80,7 +80,7 @@ public static class Game_Host
     /// <summary>A tap on the active object of that name runs the handler its scene hangs on it.</summary>
     static string Tap(string name)
     {
-        GameObject target = Player.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<EventTrigger>() != null
+        GameObject target = Player.Objects.FirstOrDefault(o => On_Screen(o) && o.GetComponent<EventTrigger>() != null
             && (o.name == name || o.name == name + "(Clone)"));
         if (target == null)
             return "nothing named " + name + " to tap\n";
@@ -107,6 +107,13 @@ public static class Game_Host
         return "";
     }
 
+    /// <summary>Active and inside the camera's view (what is moved off it, like a closed panel, is not seen).</summary>
+    static bool On_Screen(GameObject o)
+    {
+        Vector3 p = o.transform.position;
+        return o.activeInHierarchy && Math.Abs(p.x) <= 6 && Math.Abs(p.y) <= 7;
+    }
+
     static string Short(string name)
     {
         return name.Replace("(Clone)", "");
@@ -116,16 +123,16 @@ public static class Game_Host
     public static string View()
     {
         StringBuilder view = new StringBuilder();
-        GameObject[] objects = Player.Objects.Where(o => o.activeInHierarchy).ToArray();
+        GameObject[] objects = Player.Objects.Where(On_Screen).ToArray();
         view.AppendLine("== " + SceneManager.GetActiveScene().name + " ==");
         foreach (GameObject o in objects)
         {
             Text text = o.GetComponent<Text>();
-            if (text != null && text.text != "")
+            if (text != null && text.text != "" && o.name != "Txt_Capacity")
                 view.AppendLine("  " + Short(o.name) + ": " + text.text.Replace("\n", " / "));
         }
         view.AppendLine("tap: " + string.Join(", ", objects.Where(o => o.GetComponent<EventTrigger>() != null).Select(o => Short(o.name)).Distinct()));
-        string playing = string.Join(", ", objects.Where(o => o.GetComponent<AudioSource>() != null && o.GetComponent<AudioSource>().isPlaying).Select(o => o.name));
+        string playing = string.Join(", ", Player.Objects.Where(o => o.GetComponent<AudioSource>() != null && o.GetComponent<AudioSource>().isPlaying).Select(o => o.name));
         view.AppendLine("lives: " + Player_Pref_Script.getLifeOfPlayer() + "  level unlocked: " + Player_Pref_Script.getLevel()
             + "  music: " + (Player_Pref_Script.getBackgroundMusic() ? "on" : "off") + "  effects: " + (Player_Pref_Script.getMusic() ? "on" : "off")
             + "  playing: " + (playing == "" ? "nothing" : playing));
@@ -141,16 +148,21 @@ public static class Game_Host
     static void Board(StringBuilder view)
     {
         Slot_Script[,] matrix = Params.MATRIX_BERRY;
+        string[,] cells = new string[matrix.GetLength(0), matrix.GetLength(1)];
+        int width = 3;
+        for (int r = 0; r < matrix.GetLength(0); r++)
+            for (int c = 0; c < matrix.GetLength(1); c++)
+                width = Math.Max(width, (cells[r, c] = Cell(matrix[r, c])).Length + 2);
         view.AppendLine("board (row, column):");
         view.Append("    ");
         for (int c = 0; c < matrix.GetLength(1); c++)
-            view.Append(c.ToString().PadRight(12));
+            view.Append(c.ToString().PadRight(width));
         view.AppendLine();
         for (int r = 0; r < matrix.GetLength(0); r++)
         {
             view.Append(r.ToString().PadRight(4));
             for (int c = 0; c < matrix.GetLength(1); c++)
-                view.Append(Cell(matrix[r, c]).PadRight(12));
+                view.Append(cells[r, c].PadRight(width));
             view.AppendLine();
         }
         Grid_Basket_Script baskets = GameObject.Find("BASKET ALL").GetComponent<Grid_Basket_Script>();

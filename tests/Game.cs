@@ -54,6 +54,21 @@ public static class Game
             Run("tap Close_Guide");
     }
 
+    /// <summary>Gives the berries on the board the IDs of the pattern (rows of digits, '.' keeps a cell).</summary>
+    public static void Set_Board(params string[] rows)
+    {
+        for (int r = 0; r < rows.Length; r++)
+            for (int c = 0; c < rows[r].Length; c++)
+                if (rows[r][c] != '.')
+                    Params.MATRIX_BERRY[r, c].transform.GetChild(0).GetComponent<Berry_Script>().ID = rows[r][c] - '0';
+    }
+
+    public static Berry_Script Berry(int r, int c)
+    {
+        Slot_Script slot = Params.MATRIX_BERRY[r, c];
+        return slot.transform.childCount == 0 ? null : slot.transform.GetChild(0).GetComponent<Berry_Script>();
+    }
+
     static int Id(int r, int c)
     {
         Slot_Script slot = Params.MATRIX_BERRY[r, c];
