@@ -15,6 +15,7 @@ using TimeService;
 public static class Game_Host
 {
     static TimeServer time_server;
+    static string time_url;
 
     /// <summary>
     /// A fresh start, as a new run of the program: the time service stand-in on this machine (or
@@ -27,14 +28,12 @@ public static class Game_Host
         Params.First_Time = true;
         Scene_1_Manager.LEVEL_LOAD = 0;
         Control_Matrix_Script._LOCK_MOVE = false;
-        string url = Environment.GetEnvironmentVariable("TIME_SERVICE_URL");
-        if (url == null && time_server == null)
+        if (time_server == null)
         {
             time_server = new TimeServer();
-            url = time_server.Start();
+            time_url = time_server.Start();
         }
-        if (url != null)
-            TimeZone_Script.URL_TIME = url;
+        TimeZone_Script.URL_TIME = Environment.GetEnvironmentVariable("TIME_SERVICE_URL") ?? time_url;
         SceneManager.LoadScene("Scene_Menu");
         Player.Frame();
     }
