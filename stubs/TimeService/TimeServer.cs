@@ -1,5 +1,5 @@
 // Stand-in for the internet time service that TimeZone_Script asks for today's date: a small
-// HTTP server on the loopback address that answers every GET with {"datetime":"<date>"}.
+// HTTP server on the loopback address that answers every GET with {"datetime":"<now>"}.
 using System;
 using System.Globalization;
 using System.Net;
@@ -11,88 +11,44 @@ namespace TimeService
 {
     public class TimeServer
     {
-        // The date to answer; null answers DateTime.Now.
-        public DateTime? Date_Override;
+        HttpListener listener;
 
-        int port;
-        TcpListener listener;
-
-        // Port 0 picks a free one.
-        public TimeServer(int port = 0)
-        {
-            this.port = port;
-        }
-
-        // Starts listening and gives the base URL, e.g. http://127.0.0.1:5123/
+        // Starts listening on a free port and gives the base URL, e.g. http://127.0.0.1:5123/
         public string Start()
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            listener = new HttpListener();
+            listener.Prefixes.Add(url);
             listener.Start();
-            port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Thread thread = new Thread(Serve);
-            thread.IsBackground = true;
-            thread.Start(listener);
-            return "http://127.0.0.1:" + port + "/";
+            new Thread(Serve) { IsBackground = true }.Start();
+            return url;
         }
 
         public void Stop()
         {
-            if (listener != null)
-            {
-                listener.Stop();
-                listener = null;
-            }
+            listener.Stop();
         }
 
-        void Serve(object state)
+        void Serve()
         {
-            TcpListener server = (TcpListener)state;
-            while (true)
+            while (listener.IsListening)
             {
-                TcpClient client;
                 try
                 {
-                    client = server.AcceptTcpClient();
+                    HttpListenerContext context = listener.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes("{\"datetime\":\"" + DateTime.Now.ToString("s", CultureInfo.InvariantCulture) + "\"}");
+                    context.Response.ContentType = "application/json";
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
                 }
                 catch (Exception)
                 {
                     return; // stopped
                 }
-                try
-                {
-                    using (client)
-                    {
-                        Answer(client.GetStream());
-                    }
-                }
-                catch (Exception)
-                {
-                    // the caller went away
-                }
             }
-        }
-
-        void Answer(NetworkStream stream)
-        {
-            // Reads the request up to its blank line; the path does not matter.
-            byte[] buffer = new byte[4096];
-            StringBuilder request = new StringBuilder();
-            while (request.ToString().IndexOf("\r\n\r\n") < 0)
-            {
-                int read = stream.Read(buffer, 0, buffer.Length);
-                if (read <= 0) return;
-                request.Append(Encoding.ASCII.GetString(buffer, 0, read));
-            }
-
-            DateTime date = Date_Override ?? DateTime.Now;
-            string body = "{\"datetime\":\"" + date.ToString("s", CultureInfo.InvariantCulture) + "\"}";
-            byte[] content = Encoding.UTF8.GetBytes(body);
-            string head = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + content.Length
-                + "\r\nConnection: close\r\n\r\n";
-            byte[] header = Encoding.ASCII.GetBytes(head);
-            stream.Write(header, 0, header.Length);
-            stream.Write(content, 0, content.Length);
-            stream.Flush();
         }
     }
 }
