@@ -48,7 +48,7 @@ public static class Game
     {
         Start(seed, Player_Pref_Script.LEVEL_FINISHED, level, Player_Pref_Script.LIFE_OF_PLAYER, lives,
             Player_Pref_Script.DATE_LOG, DateTime.Now.ToString());
-        Run("wait 1", "tap Icon_" + ((level - 1) % 4 + 1), "wait 1");
+        Run("wait 7", "tap Icon_" + ((level - 1) % 4 + 1), "wait 1");
         Assert.Equal("Scene_1", Scene);
         if (GameObject.Find("Close_Guide") != null)
             Run("tap Close_Guide");
