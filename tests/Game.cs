@@ -48,7 +48,8 @@ public static class Game
     {
         Start(seed, Player_Pref_Script.LEVEL_FINISHED, level, Player_Pref_Script.LIFE_OF_PLAYER, lives,
             Player_Pref_Script.DATE_LOG, DateTime.Now.ToString());
-        Run("wait 1", "tap Icon_" + ((level - 1) % 4 + 1), "wait 1");
+        // The menu steps through the chapters to the unlocked one, 0.3 s a book.
+        Run("wait " + (1 + level / 12), "tap Icon_" + ((level - 1) % 4 + 1), "wait 1");
         Assert.Equal("Scene_1", Scene);
         if (GameObject.Find("Close_Guide") != null)
             Run("tap Close_Guide");
@@ -75,8 +76,11 @@ public static class Game
         return Run_Length(ids, r, c, 0, -1) + Run_Length(ids, r, c, 0, 1) >= 2 || Run_Length(ids, r, c, -1, 0) + Run_Length(ids, r, c, 1, 0) >= 2;
     }
 
-    /// <summary>A swap of two neighbours that makes a line of three, scanning from the bottom; null when none.</summary>
-    public static int[] Find_Move()
+    /// <summary>
+    /// A swap of two neighbours that makes a line of three, scanning from the bottom; null when none.
+    /// Given a cell (tr, tc), only a swap whose line takes the berry from that cell.
+    /// </summary>
+    public static int[] Find_Move(int tr = -1, int tc = -1)
     {
         int rows = Params.MATRIX_BERRY.GetLength(0), cols = Params.MATRIX_BERRY.GetLength(1);
         int[,] ids = new int[rows, cols];
@@ -93,7 +97,8 @@ public static class Game
                     int a = ids[r, c];
                     ids[r, c] = ids[r2, c2];
                     ids[r2, c2] = a;
-                    bool line = Line_At(ids, r, c) || Line_At(ids, r2, c2);
+                    bool line = tr < 0 ? Line_At(ids, r, c) || Line_At(ids, r2, c2)
+                        : r == tr && c == tc ? Line_At(ids, r2, c2) : r2 == tr && c2 == tc ? Line_At(ids, r, c) : Line_At(ids, tr, tc);
                     ids[r2, c2] = ids[r, c];
                     ids[r, c] = a;
                     if (line)
@@ -102,12 +107,12 @@ public static class Game
         return null;
     }
 
-    /// <summary>Plays swaps that make lines until the level ends or the moves run out; true when it ended.</summary>
-    public static bool Play(int moves)
+    /// <summary>Plays swaps that make lines (or those `find` picks) until the level ends or the moves run out; true when it ended.</summary>
+    public static bool Play(int moves, Func<int[]> find = null)
     {
         for (int i = 0; i < moves && Scene == "Scene_1"; i++)
         {
-            int[] move = Find_Move();
+            int[] move = find != null ? find() : Find_Move();
             if (move == null)
                 break;
             Run("drag " + string.Join(" ", move), "wait 4");
