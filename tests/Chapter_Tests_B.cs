@@ -66,7 +66,7 @@ public class Chapter_Tests_B
         List<string> seen = new List<string> { counter() };
         for (int i = 0; i < moves && Game.Scene == "Scene_1"; i++)
         {
-            int[] move = (find ?? Game.Find_Move)() ?? Game.Find_Move();
+            int[] move = (find != null ? find() : null) ?? Game.Find_Move();
             if (move == null)
                 break;
             Game.Run("drag " + string.Join(" ", move));
