@@ -102,10 +102,11 @@ public static partial class Scene_Builder
     static void Chapter_20_Fields(GameObject go, Chap_20 chap)
     {
         chap._ico_Char = Small("Char");
-        chap.Char_B = Creature<Animator>("Char_B", "Char_B");
-        chap.Char_E = Creature<Animator>("Char_E", "Char_E");
-        chap.Char_R = Creature<Animator>("Char_R", "Char_R");
-        chap.Char_Y = Creature<Animator>("Char_Y", "Char_Y");
+        // The flying letters are chapter 14's letter prefabs (one prefab per name).
+        chap.Char_B = Letter("B");
+        chap.Char_E = Letter("E");
+        chap.Char_R = Letter("R");
+        chap.Char_Y = Letter("Y");
         chap.Board_Mission = Prefab("Board_Letters", board =>
         {
             board.AddComponent<Image>();

@@ -23,8 +23,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
     }
@@ -57,13 +55,10 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public static float Abs(float f) { return Math.Abs(f); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float v, float min, float max) { return Math.Max(min, Math.Min(max, v)); }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
     }
 }

@@ -192,12 +192,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Player.coroutines)
-                if (co.owner == this) co.done = true;
-        }
-
         public void Invoke(string methodName, float time)
         {
             Player.invokes.Add(new Player.Call { target = this, method = methodName, time = Time.now + time, frame = Player.frame + 1 });
@@ -255,13 +249,11 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
 
-        public Vector3 localEulerAngles { get { return leuler; } set { leuler = value; } }
         public Vector3 eulerAngles
         {
             get { return _parent == null ? leuler : _parent.eulerAngles + leuler; }
             set { leuler = _parent == null ? value : value - _parent.eulerAngles; }
         }
-        public Quaternion localRotation { get { return Quaternion.Euler(leuler.x, leuler.y, leuler.z); } set { leuler = value.eulerAngles; } }
         public Quaternion rotation { get { Vector3 e = eulerAngles; return Quaternion.Euler(e.x, e.y, e.z); } set { eulerAngles = value.eulerAngles; } }
 
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }

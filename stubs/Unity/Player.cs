@@ -123,7 +123,8 @@ namespace UnityEngine
             Time.deltaTime = FrameTime;
             Time.now += FrameTime;
 
-            foreach (MonoBehaviour mb in Behaviours())
+            MonoBehaviour[] behaviours = Behaviours();
+            foreach (MonoBehaviour mb in behaviours)
             {
                 if (mb.started || !mb.awoken || !Running(mb)) continue;
                 mb.started = true;
@@ -132,10 +133,10 @@ namespace UnityEngine
             while (fixedTime + Time.fixedDeltaTime <= Time.now + 1e-6)
             {
                 fixedTime += Time.fixedDeltaTime;
-                foreach (MonoBehaviour mb in Behaviours())
+                foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && Running(mb)) Send(mb, "FixedUpdate", null);
             }
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
                 if (mb.started && Running(mb)) Send(mb, "Update", null);
 
             foreach (Coroutine co in coroutines.ToArray())
@@ -202,11 +203,12 @@ namespace UnityEngine
             if (op != null) op.isDone = true;
         }
 
+        /// <summary>The frame's behaviours, taken once; each pass checks Running, as activity may change mid-frame.</summary>
         static MonoBehaviour[] Behaviours()
         {
             var list = new List<MonoBehaviour>();
             foreach (GameObject go in objects)
-                if (!go.destroyed && go.activeInHierarchy && !go.IsTemplate)
+                if (go.Live)
                     foreach (Component c in go.components)
                         if (c is MonoBehaviour) list.Add((MonoBehaviour)c);
             return list.ToArray();

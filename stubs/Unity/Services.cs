@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        public static float time { get { return (float)now; } internal set { now = value; } }
+        public static float time { get { return (float)now; } }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get { return 0.02f; } }
     }
