@@ -118,7 +118,7 @@ public static class Game_Host
         return name.Replace("(Clone)", "");
     }
 
-    /// <summary>The text view: scene, texts, what can be tapped, lives, music, and the board.</summary>
+    /// <summary>The text view: scene, texts, what can be tapped, the circling berries, the letters board, lives, music, and the board.</summary>
     public static string View()
     {
         StringBuilder view = new StringBuilder();
@@ -127,10 +127,18 @@ public static class Game_Host
         foreach (GameObject o in objects)
         {
             Text text = o.GetComponent<Text>();
-            if (text != null && text.text != "" && o.name != "Txt_Capacity")
+            if (text != null && text.text != "" && o.name != "Txt_Capacity" && o.GetComponentInParent<Slot_Script>() == null)
                 view.AppendLine("  " + Short(o.name) + ": " + text.text.Replace("\n", " / "));
         }
-        view.AppendLine("tap: " + string.Join(", ", objects.Where(o => o.GetComponent<EventTrigger>() != null).Select(o => Short(o.name)).Distinct()));
+        view.AppendLine("tap: " + string.Join(", ", objects.Where(o => o.GetComponent<EventTrigger>() != null)
+            .Select(o => Short(o.name) + (o.GetComponent<Image>() != null && o.GetComponent<Image>().color.r < 1 ? " (locked)" : "")).Distinct()));
+        Cicrle_Berry_Script circle = objects.Select(o => o.GetComponent<Cicrle_Berry_Script>()).FirstOrDefault(c => c != null);
+        if (circle != null)
+            view.AppendLine("circling: " + string.Join(" ", circle.Berry.Select(b => b.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture)
+                + "," + b.transform.position.y.ToString("0.0", CultureInfo.InvariantCulture))));
+        // A board of letter slots (chapter 20's mission board): each letter, + once it is filled.
+        foreach (GameObject o in objects.Where(o => o.transform.childCount > 0 && o.transform.Cast<Transform>().All(t => t.GetComponent<Char_Berry_Script>() != null)))
+            view.AppendLine("letters: " + string.Join(" ", o.transform.Cast<Transform>().Select(t => t.tag.Substring(t.tag.IndexOf('_') + 1) + (t.GetComponent<Char_Berry_Script>().Status() ? "+" : ""))));
         string playing = string.Join(", ", Player.Objects.Where(o => o.GetComponent<AudioSource>() != null && o.GetComponent<AudioSource>().isPlaying).Select(o => o.name));
         view.AppendLine("lives: " + Player_Pref_Script.getLifeOfPlayer() + "  level unlocked: " + Player_Pref_Script.getLevel()
             + "  music: " + (Player_Pref_Script.getBackgroundMusic() ? "on" : "off") + "  effects: " + (Player_Pref_Script.getMusic() ? "on" : "off")
@@ -141,8 +149,9 @@ public static class Game_Host
     }
 
     /// <summary>
-    /// Per cell: the berry ID, *level for a special, # for a locked cell, and after ':' what sits on
-    /// the berry or in the cell (name, and its number where it shows one).
+    /// Per cell: [the tile a chapter gave it], the berry ID, *level for a special, # for a locked
+    /// cell, and after ':' what sits on the berry or in the cell (name, its number where it shows
+    /// one, ~ and its last animation); then the baskets and the hint.
     /// </summary>
     static void Board(StringBuilder view)
     {
@@ -172,13 +181,31 @@ public static class Game_Host
             view.Append(" " + (basket == null ? "-" : basket.Capacity.ToString()));
         }
         view.AppendLine();
+        // The idle hint: the berry whose "isSelect" played last, within the last 2 s (a pressed
+        // berry plays it too).
+        Animator hint = null;
+        string at = "";
+        for (int r = 0; r < matrix.GetLength(0); r++)
+            for (int c = 0; c < matrix.GetLength(1); c++)
+            {
+                Animator berry = matrix[r, c] != null && matrix[r, c].transform.childCount > 0 ? matrix[r, c].transform.GetChild(0).GetComponent<Animator>() : null;
+                if (berry != null && berry.state == "isSelect" && Time.time - berry.played <= 2 && (hint == null || berry.played > hint.played))
+                {
+                    hint = berry;
+                    at = r + " " + c;
+                }
+            }
+        if (hint != null)
+            view.AppendLine("hint: " + at);
     }
 
     static string Cell(Slot_Script slot)
     {
         if (slot == null)
             return "?";
-        StringBuilder cell = new StringBuilder(slot.IsLock ? "#" : "");
+        Sprite tile = slot.GetComponent<Image>().sprite;
+        StringBuilder cell = new StringBuilder(tile != null && !tile.name.StartsWith("Tile_") ? "[" + tile.name + "]" : "");
+        cell.Append(slot.IsLock ? "#" : "");
         if (slot.transform.childCount == 0)
             cell.Append(".");
         foreach (Transform child in slot.transform)
@@ -203,6 +230,8 @@ public static class Game_Host
     {
         string name = Short(on.name);
         Text number = on.GetComponentInChildren<Text>();
-        return (name.Length > 5 ? name.Substring(0, 5) : name) + (number != null && number.text != "" ? number.text.Trim() : "");
+        Animator animator = on.GetComponent<Animator>();
+        return (name.Length > 5 ? name.Substring(0, 5) : name) + (number != null && number.text != "" ? number.text.Trim() : "")
+            + (animator != null && animator.state != "" ? "~" + animator.state : "");
     }
 }

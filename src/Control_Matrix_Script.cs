@@ -77,6 +77,7 @@ public class Control_Matrix_Script : MonoBehaviour
         Caculator_Pos_For_Child(Params.MATRIX_BERRY[0, 0].gameObject);
 
         Init_Panel_Guide();
+        this.Invoke("checkCanPlayCountinue", 0f);
     }
 
     void Awake()

@@ -186,18 +186,26 @@ public class Board_Tests
         Assert.Empty(Player.Errors);
     }
 
+    /// <summary>The cell of the view's hint line; it must name one the player can move.</summary>
+    static void Hinted_Cell_Can_Move()
+    {
+        string view = Game.Run("show");
+        Assert.Contains("hint: ", view);
+        int[] cell = view.Substring(view.IndexOf("hint: ") + 6).Trim().Split(' ').Select(int.Parse).ToArray();
+        Assert.NotNull(Game.Find_Move(cell[0], cell[1]));
+    }
+
     [Fact]
     public void An_idle_board_hints_a_playable_cell_every_two_seconds()
     {
+        Game.Open_Level(1);
+        Game.Run("wait 3");
+        Hinted_Cell_Can_Move();
+        // After a move the hints are those of the new board.
         Game.Open_Level(4, 6);
         Game.Set_Board(With("7", "344612345", "8", "441234561"));
-        Game.Run("drag 0 0 0 1", "wait 1");
-        foreach (Slot_Script slot in Params.MATRIX_BERRY)
-            slot.transform.GetChild(0).GetComponent<Animator>().state = "";
         Game.Run("drag 7 2 8 2", "wait 4.5");
-        string[] hinted = Params.MATRIX_BERRY.Cast<Slot_Script>().Where(s => s.transform.GetChild(0).GetComponent<Animator>().state == "isSelect")
-            .Select(s => s.getX + "," + s.getY).ToArray();
-        Assert.NotEmpty(hinted);
+        Hinted_Cell_Can_Move();
         Assert.Empty(Player.Errors);
     }
 

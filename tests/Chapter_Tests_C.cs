@@ -122,7 +122,7 @@ public class Chapter_Tests_C
     [Fact]
     public void C19_webs_and_breeding_ladybirds_counted_apart()
     {
-        Text webs = Open(73, 7), birds = GameObject.Find("Condition_2").GetComponent<Text>();
+        Text webs = Open(73, 1), birds = GameObject.Find("Condition_2").GetComponent<Text>();
         Assert.Equal("1", webs.text);
         Assert.True(Play(12, birds, "Wel", "LadyB") > 1);
         Won(webs, birds);

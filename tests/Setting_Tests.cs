@@ -7,7 +7,8 @@ public class Setting_Tests
     static string Board()
     {
         string view = Game.Run("show");
-        return view.Substring(view.IndexOf("board"));
+        // The cells only: the pressed berry's "isSelect" may add a hint line below them.
+        return view.Substring(view.IndexOf("board"), view.IndexOf("baskets") - view.IndexOf("board"));
     }
 
     [Fact]

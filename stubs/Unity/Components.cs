@@ -23,10 +23,11 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    /// <summary>Keeps the last trigger; the host may give it the events its clips would fire.</summary>
+    /// <summary>Keeps the last trigger and the game time it played; the host may give it the events its clips would fire.</summary>
     public class Animator : Behaviour
     {
         public string state = "";
+        public float played;
         public List<string> clipEvents = new List<string>();
         public float clipLength = 0.5f;
 
@@ -40,6 +41,7 @@ namespace UnityEngine
         void Play(string name)
         {
             state = name;
+            played = Time.time;
             foreach (string e in clipEvents)
                 if (e.StartsWith(name + ":")) Player.Later(gameObject, e.Substring(name.Length + 1), clipLength);
         }

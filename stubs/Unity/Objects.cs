@@ -123,6 +123,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        public T GetComponentInParent<T>()
+        {
+            T mine = GetComponent<T>();
+            if (mine != null || transform.parent == null) return mine;
+            return transform.parent.gameObject.GetComponentInParent<T>();
+        }
+
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default(T);
