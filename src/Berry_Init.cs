@@ -98,6 +98,8 @@ public class Berry_Init : MonoBehaviour {
 			return false;
 		}
 
+		// Rows and columns are counted apart.
+		count = 0;
 		countItemForDirect(id , x , y - 1 , 0 , -1 , ref count);
 		if(count >= 2)
 		{

@@ -80,8 +80,8 @@ public class Book_Script : MonoBehaviour
     }
 
     /// <summary>
-    /// Greys icons of levels beyond the unlocked level; chapter 2 Icon_3 is level 7. Colours are
-    /// only darkened here, never restored.
+    /// Greys icons of levels beyond the unlocked level and shows the others in full colour;
+    /// chapter 2 Icon_3 is level 7.
     /// </summary>
     public void Lock_Level(int Chap,GameObject Book)
     {
@@ -110,6 +110,10 @@ public class Book_Script : MonoBehaviour
                     get.r = 0.663f;
                     get.a = 1;
                     get_child.GetComponent<Image>().color = get;
+                }
+                else
+                {
+                    get_child.GetComponent<Image>().color = Color.white;
                 }
             }
         }

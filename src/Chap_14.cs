@@ -23,8 +23,8 @@ public class Chap_14 : Control_Matrix_Script
 	private int Limit_R;
 	private int Limit_Y;
 	/// <summary>
-	/// Limit_B takes whatever remains after the random R, E and Y counts, so at least Min_R + Min_E
-	/// + Min_Y positions are needed for it to stay positive.
+	/// Limit_B takes whatever remains after the random R, E and Y counts, each drawn no larger than
+	/// the positions still free.
 	/// </summary>
 	private int Limit_Char; // Limit_B + Limit_E + Limit_R + Limit_Y
 	private Hashtable tbl_Pos_Had_Char;
@@ -62,9 +62,9 @@ public class Chap_14 : Control_Matrix_Script
 
 
 		// Random.Range with ints excludes the max, so R is drawn from 10 to 14.
-		Limit_R = Random.Range (Min_R, Max_R);
-		Limit_E = Random.Range (Min_E, Max_E);
-		Limit_Y = Random.Range (Min_Y, Max_Y);
+		Limit_R = Mathf.Min (Random.Range (Min_R, Max_R), Limit_Char);
+		Limit_E = Mathf.Min (Random.Range (Min_E, Max_E), Limit_Char - Limit_R);
+		Limit_Y = Mathf.Min (Random.Range (Min_Y, Max_Y), Limit_Char - Limit_R - Limit_E);
 		Limit_B = (Limit_Char) - (Limit_R + Limit_E + Limit_Y);
 
 		if (tbl_Possition_Special != null && tbl_Possition_Special.Count > 0){
@@ -92,6 +92,8 @@ public class Chap_14 : Control_Matrix_Script
 			
 			//Save Char to Check Again 
 			int y = tbl_Char_Removed.Count;
+			while (tbl_Char_Removed.ContainsKey (y))
+				y++;
 			int getY = berryRemove.transform.parent.gameObject.GetComponent<Slot_Script> ().getY;
 			// Stored as "column - tag", so the letter can be handed to the next berry that drops
 			// into the same column.
@@ -115,8 +117,7 @@ public class Chap_14 : Control_Matrix_Script
 	public override void Action_End_Check_Again (){
 		My_Node _result = new My_Node (){_char_find = 0 };
 		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; i++) {
-			// Both loops run to Height, so only square boards are scanned fully.
-			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; j++) {
+			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; j++) {
 				GameObject node = Params.MATRIX_BERRY [i, j].transform.GetChild (0).gameObject;
 				if (node.GetComponent<Berry_Script> ().myChild != null) 
 				{
@@ -258,7 +259,7 @@ public class Chap_14 : Control_Matrix_Script
 		
 	private bool Check_Char_Allow(int x, int y, string TabName){
 		if ((x >= 0 && x < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height)
-			&& (y >= 0 && y < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height)) {
+			&& (y >= 0 && y < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width)) {
 			
 			GameObject node = Params.MATRIX_BERRY [x, y].transform.GetChild (0).gameObject;
 			if (node.GetComponent<Berry_Script> ().myChild != null) {
@@ -342,10 +343,10 @@ public class Chap_14 : Control_Matrix_Script
 			do {
 				int rd = UnityEngine.Random.Range (0, Limit_Map);
 				if (!tbl_Cache.ContainsValue (rd)) {
-					// Converts a flat index to a cell by Height, e.g. with Height 8, rd 19 gives x
+					// Converts a flat index to a cell by Width, e.g. with Width 8, rd 19 gives x
 					// 2, y 3.
-					int x = rd / MySetting.CURRENT_LEVEL.Chapter_of_Level.Height;
-					int y = rd % MySetting.CURRENT_LEVEL.Chapter_of_Level.Height;
+					int x = rd / MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
+					int y = rd % MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
 					Hashtable tbl_pos = new Hashtable ();
 					tbl_pos.Add ("X", x);
 					tbl_pos.Add ("Y", y);
@@ -361,8 +362,8 @@ public class Chap_14 : Control_Matrix_Script
 		for (int i = 0; i < _limit; i++) {
 			bool IsRuning = true;
 			do {
-				// Retries until a free position is drawn, so more letters than positions never
-				// ends.
+				// Retries until a free position is drawn; there are never more letters than
+				// positions.
 				int rd = UnityEngine.Random.Range (0, Limit_Char);
 				if (!tbl_Pos_Had_Char.ContainsKey (rd)) {
 					Hashtable tbl = (Hashtable)tbl_Possition_Special [rd];

@@ -52,8 +52,8 @@ public class Chap_15 : Control_Matrix_Script {
 	}
 		
 	public override void Action_Begin_Check_Again (){
-		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; i++) {
-			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; j++) {
+		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; i++) {
+			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; j++) {
 				GameObject node = Params.MATRIX_BERRY [i, j].transform.GetChild (0).gameObject;
 				if (node.tag != null && node.tag == "BerryItem") { 
 					Params.MATRIX_BERRY [i, j].IsLock = false;

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 /// <summary>
 /// Bug level: bugs sit on berries, clearing a berry with a bug lowers the counter, and new bugs can
-/// spread downward at the end of a turn.
+/// spread upward at the end of a turn.
 /// </summary>
 public class Chap_16 : Control_Matrix_Script
 {
@@ -50,14 +50,14 @@ public class Chap_16 : Control_Matrix_Script
             //Insert thêm bọ
             for (int width = 0; width < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; width++)
             {
-                // Stops at Height - 1 because each cell is compared with the one above it at
+                // Stops at Height - 1 because each cell is compared with the one below it at
                 // height + 1.
                 for (int height = 0; height < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1; height++)
                 {
                     GameObject nodeIsSearch = Params.MATRIX_BERRY[height, width].transform.GetChild(0).gameObject;
                     GameObject nodeAbove = Params.MATRIX_BERRY[height + 1, width].transform.GetChild(0).gameObject;
-                    // A bug spreads into an empty cell directly below a bug, and each new bug
-                    // raises the goal by one.
+                    // A bug spreads into a free cell directly above a bug, and each new bug raises
+                    // the goal by one.
                     if (nodeAbove.GetComponent<Berry_Script>().myChild != null && nodeIsSearch.GetComponent<Berry_Script>().myChild == null)
                     {
                         Init_Bugs(height, width, false);

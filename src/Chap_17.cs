@@ -56,9 +56,8 @@ public class Chap_17 : Control_Matrix_Script
             if (objLadyBird.GetComponent<LadyBird_Script>().heath <= 0)
             {
                 Action_Remove_LadyBird(objLadyBird);
-                // RemoveAt inside a forward loop shifts the next item down to index i, so a
-                // neighbour that is also dead is skipped until the next check.
-                lst_LadyBird.RemoveAt(i);
+                // RemoveAt shifts the next item down to index i, so i is checked again.
+                lst_LadyBird.RemoveAt(i--);
             }
         }
     }

@@ -60,9 +60,8 @@ public class Chap_18 : Control_Matrix_Script
             if(Item_ScriptSpider.GetComponent<Spider_Script>().heath<=0)
             {
                 Action_Remove_Spider(Item_ScriptSpider);
-                // Same forward-RemoveAt rule as the ladybird loop: the next spider can be skipped
-                // for one check.
-                lst_Spider.RemoveAt(i);
+                // As in the ladybird loop, i is checked again after RemoveAt.
+                lst_Spider.RemoveAt(i--);
             }
         }
     }

@@ -105,9 +105,8 @@ public class Chap_19 : Control_Matrix_Script
             if (objLadyBird.GetComponent<LadyBird_Script>().heath <= 0)
             {
                 Action_Remove_LadyBird(objLadyBird);
-                // Same forward-RemoveAt rule: an adjacent dead creature is handled on a later
-                // check.
-                lst_LadyBird.RemoveAt(i);
+                // i is checked again after RemoveAt.
+                lst_LadyBird.RemoveAt(i--);
             }
         }
         for (int i = 0; i < lst_Spider.Count; i++)
@@ -116,7 +115,7 @@ public class Chap_19 : Control_Matrix_Script
             if (Item_ScriptSpider.GetComponent<Spider_Script>().heath <= 0)
             {
                 Action_Remove_Spider(Item_ScriptSpider);
-                lst_Spider.RemoveAt(i);
+                lst_Spider.RemoveAt(i--);
             }
         }
     }

@@ -65,9 +65,10 @@ public class Chap_20 : Control_Matrix_Script
 			// The column of each removed icon is queued, keyed by queue size, so a new or falling
 			// berry that lands in that column gets the icon back.
 			int count = tbl_Char_Removed.Count;
+			// A key still queued after a middle entry was removed is skipped.
+			while (tbl_Char_Removed.ContainsKey(count))
+				count++;
 			int getY = berryRemove.transform.parent.gameObject.GetComponent<Slot_Script>().getY;
-			// Keys come from Count, so after a middle entry is removed a later Add can reuse an
-			// existing key and throw.
 			tbl_Char_Removed.Add(count, getY);
 			Init_Char(berryRemove);
 			Object.Destroy(berryRemove.GetComponent<Berry_Script>().myChild);

@@ -86,8 +86,7 @@ public class Chap_21 : Control_Matrix_Script
 
 	private void Init_ButterFly()
 	{
-		// The upper bound is exclusive, so draws are 1 to 4. A draw of 4 falls to the default and
-		// uses Pos_1, so Pos_4 is never chosen.
+		// The upper bound is exclusive, so draws are 1 to 4; a draw of 4 falls to the default.
 		int num = Random.Range(1, 5);
 		int index = 1;
 		int index2 = 1;
@@ -106,7 +105,7 @@ public class Chap_21 : Control_Matrix_Script
 			transform = Pos_3;
 			break;
 		default:
-			transform = Pos_1;
+			transform = Pos_4;
 			break;
 		}
 		// The loop retries until it finds a berry with no child; if every berry has one, it never

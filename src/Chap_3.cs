@@ -32,8 +32,6 @@ public class Chap_3 : Control_Matrix_Script
 	public override void Init_Special()
 	{
 		// Row_Special is 1-based. The whole row is locked and skinned as a track with end caps.
-		// The right end cap is compared with Height, so it lands on the last column only on square
-		// boards.
 		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; i++)
 		{
 			Params.MATRIX_BERRY[MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, i].IsLock = true;
@@ -41,7 +39,7 @@ public class Chap_3 : Control_Matrix_Script
 			{
 				Params.MATRIX_BERRY[MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, i].gameObject.GetComponent<Image>().sprite = _BackGround_1;
 			}
-			else if (i == MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1)
+			else if (i == MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1)
 			{
 				Params.MATRIX_BERRY[MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, i].gameObject.GetComponent<Image>().sprite = _BackGround_3;
 			}
@@ -157,7 +155,7 @@ public class Chap_3 : Control_Matrix_Script
 		int y = col;
 		int y2 = col;
 		// The explosion grows one ring per step from the bomb's cell until it covers the board. X
-		// is bounded by Width and Y by Height, so the board is assumed square.
+		// is bounded by Height and Y by Width.
 		do
 		{
 			x--;
@@ -168,17 +166,17 @@ public class Chap_3 : Control_Matrix_Script
 			{
 				x = 0;
 			}
-			if (x2 >= MySetting.CURRENT_LEVEL.Chapter_of_Level.Width)
+			if (x2 >= MySetting.CURRENT_LEVEL.Chapter_of_Level.Height)
 			{
-				x2 = MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1;
+				x2 = MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1;
 			}
 			if (y < 0)
 			{
 				y = 0;
 			}
-			if (y2 >= MySetting.CURRENT_LEVEL.Chapter_of_Level.Height)
+			if (y2 >= MySetting.CURRENT_LEVEL.Chapter_of_Level.Width)
 			{
-				y2 = MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1;
+				y2 = MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1;
 			}
 			if (Params.MATRIX_BERRY[row, y].transform.childCount > 0)
 			{
@@ -210,7 +208,7 @@ public class Chap_3 : Control_Matrix_Script
 			}
 			yield return new WaitForSeconds(0.1f);
 		}
-		while (x > 0 || x2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1 || y > 0 || y2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1);
+		while (x > 0 || x2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1 || y > 0 || y2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1);
 		yield return new WaitForSeconds(1f);
 		Params.FINISH_STATUS = false;
 		SceneManager.LoadScene("Scene_Finish");

@@ -49,7 +49,7 @@ public class Chap_4 : Control_Matrix_Script
 				Params.MATRIX_BERRY [MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, j].gameObject.GetComponent<Image> ().sprite = 
 						BackGround_WaterBar_1;
 				
-			} else if (j == MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1) {
+			} else if (j == MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1) {
 				Params.MATRIX_BERRY [MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, j].gameObject.GetComponent<Image> ().sprite = 
 						BackGround_WaterBar_3;
 				

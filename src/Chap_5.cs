@@ -77,7 +77,7 @@ public class Chap_5 : Control_Matrix_Script
 						for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; i++) {
 								for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; j++) {
 										if (i != (MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1)) {
-												int hash = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + j;
+												int hash = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Width + j;
 												if (tbl_Snow.ContainsKey (hash)) {
 														Check_Change_Snow_To_Ice (i, j);
 												}
@@ -102,9 +102,8 @@ public class Chap_5 : Control_Matrix_Script
 		public override bool Check_Finish_Level ()
 		{
 				tbl_Snow.Clear ();
-				// Exact equality, so ice made after the target was reached raises _Mission and
-				// keeps the level going.
-				if(_Count_Finish == _Mission) {
+				// One move can clear more ice than the count still needed.
+				if(_Count_Finish >= _Mission) {
 					return true;
 				}
 				return false;
@@ -125,7 +124,7 @@ public class Chap_5 : Control_Matrix_Script
 														// not added again, which would make Hashtable.Add
 														// throw.
 														if (!Params.MATRIX_BERRY [i, j].IsLock) {
-																int hash = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + j;
+																int hash = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Width + j;
 																Params.MATRIX_BERRY [i, j].IsLock = true;
 																tbl_Snow.Add (hash, berrytemp);
 														} else

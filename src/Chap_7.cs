@@ -208,26 +208,26 @@ public class Chap_7 : Control_Matrix_Script {
                 int index = -1;
                 int index2 = -1;
                 // i % 4 picks the corner of the cake and i / 4 the cake. Each corner checks its
-                // two outward neighbours as flat indices X*Height+Y. For example, corner 0 at
-                // (3,2) with Height 8 checks 18 and 25.
+                // two outward neighbours as flat indices X*Height+Y, none past the left or right
+                // edge. For example, corner 0 at (3,2) with Height 8 checks 18 and 25.
                 int index5 = i % 4;
                 int index6 = i / 4;
                 switch (index5) {
                     case 0:
                         index = (_X - 1) * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + _Y;//x - 1
-                        index2 = _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y - 1);//y - 1
+                        index2 = _Y > 0 ? _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y - 1) : -1;//y - 1
                         break;
                     case 1:
                         index = (_X - 1) * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + _Y;//x - 1
-                        index2 = _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y + 1);//y + 1
+                        index2 = _Y < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1 ? _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y + 1) : -1;//y + 1
                         break;
                     case 2:
                         index = (_X + 1) * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + _Y;//x + 1
-                        index2 = _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y - 1);//y - 1
+                        index2 = _Y > 0 ? _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y - 1) : -1;//y - 1
                         break;
                     case 3:
                         index = (_X + 1) * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + _Y;//x + 1
-                        index2 = _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y + 1);//y + 1
+                        index2 = _Y < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1 ? _X * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + (_Y + 1) : -1;//y + 1
                         break;
                 }
                 if (index != -1) {

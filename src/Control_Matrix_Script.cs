@@ -875,7 +875,7 @@ public class Control_Matrix_Script : MonoBehaviour
             do
             {
 
-                if (min_x >= -1)
+                if (min_x >= 0)
                 {
                     if (Params.MATRIX_BERRY[min_x, _Y].IsEmpty)
                     {
@@ -887,7 +887,7 @@ public class Control_Matrix_Script : MonoBehaviour
                         min_x--;
                     }
                 }
-                if (max_x < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width)
+                if (max_x < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height)
                 {
                     if (Params.MATRIX_BERRY[max_x, _Y].IsEmpty)
                     {
@@ -899,7 +899,7 @@ public class Control_Matrix_Script : MonoBehaviour
                         max_x++;
                     }
                 }
-                if (min_y >= -1)
+                if (min_y >= 0)
                 {
                     if (Params.MATRIX_BERRY[_X, min_y].IsEmpty)
                     {
@@ -923,6 +923,8 @@ public class Control_Matrix_Script : MonoBehaviour
                         max_y++;
                     }
                 }
+                // With no empty slot left on any side, the special stays on its own cell.
+                isMove = min_x >= 0 || max_x < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height || min_y >= 0 || max_y < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
             } while (isMove);
         }
     }
@@ -1109,7 +1111,7 @@ public class Control_Matrix_Script : MonoBehaviour
     {
         for (int row = 0; row < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; row++)
         {
-            for (int col = 0; col < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; col++)
+            for (int col = 0; col < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; col++)
             {
                 if (!Params.MATRIX_BERRY[row, col].IsLock && Params.MATRIX_BERRY[row, col].transform.childCount == 0)
                 {
@@ -1828,13 +1830,13 @@ public class Control_Matrix_Script : MonoBehaviour
                         }
                     }
 
-                    if (this.tblBerryRemove.ContainsKey(key_2))
+                    // At the first step both sides point at the same cell; that cell was
+                    // handled by the first branch.
+                    if (y_1 != y_2 && this.tblBerryRemove.ContainsKey(key_2))
                     {
                         try
                         {
-                            // At the first step both sides point at the same cell; that cell was
-                            // handled by the first branch.
-                            if (y_1 != y_2 && this.Action_Begin_Remove_Berry(Params.MATRIX_BERRY[x, y_2].gameObject.transform.GetChild(0).gameObject))
+                            if (this.Action_Begin_Remove_Berry(Params.MATRIX_BERRY[x, y_2].gameObject.transform.GetChild(0).gameObject))
                             {
                                 this.Remove_Berry(Params.MATRIX_BERRY[x, y_2]);
                             }
@@ -1853,7 +1855,7 @@ public class Control_Matrix_Script : MonoBehaviour
                     {
                         y_1--;
                     }
-                    if (y_2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1)
+                    if (y_2 < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width - 1)
                     {
                         y_2++;
                     }
@@ -1884,11 +1886,11 @@ public class Control_Matrix_Script : MonoBehaviour
                         }
                     }
 
-                    if (this.tblBerryRemove.ContainsKey(key_2))
+                    if (x_2 != x_1 && this.tblBerryRemove.ContainsKey(key_2))
                     {
                         try
                         {
-                            if (x_2 != x_1 && this.Action_Begin_Remove_Berry(Params.MATRIX_BERRY[x_2, y].gameObject.transform.GetChild(0).gameObject))
+                            if (this.Action_Begin_Remove_Berry(Params.MATRIX_BERRY[x_2, y].gameObject.transform.GetChild(0).gameObject))
                             {
                                 this.Remove_Berry(Params.MATRIX_BERRY[x_2, y]);
                             }

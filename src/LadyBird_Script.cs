@@ -223,7 +223,7 @@ public class LadyBird_Script : MonoBehaviour {
 
     /// <summary>
     /// Spawns a random ladybird in the cell next to this one along the last heading, but only if
-    /// that berry is free.
+    /// that cell holds a free berry.
     /// </summary>
     public void Born_LadyBird()
     {
@@ -246,8 +246,9 @@ public class LadyBird_Script : MonoBehaviour {
                 // Unknown headings fall back to the -360 case and step x forward.
                 x++; break;
         }
-        GameObject _Berry = Params.MATRIX_BERRY[x, y].transform.GetChild(0).gameObject;
-        if (_Berry.GetComponent<Berry_Script>().myChild == null)
+        // The cell may be empty while its berry falls or flies to a basket; then none is born.
+        GameObject _Berry = Params.MATRIX_BERRY[x, y].transform.childCount > 0 ? Params.MATRIX_BERRY[x, y].transform.GetChild(0).gameObject : null;
+        if (_Berry != null && _Berry.GetComponent<Berry_Script>().myChild == null)
         {
             int ladyBird = Random.Range(0, 3);
             Vector3 position = Params.MATRIX_BERRY[x, y].transform.position;

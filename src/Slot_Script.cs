@@ -135,7 +135,15 @@ public class Slot_Script : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 	}
 
 	public void OnDrag(PointerEventData eventData){}
-	public void OnEndDrag(PointerEventData eventData){}
+	public void OnEndDrag(PointerEventData eventData)
+	{
+		// Released outside any slot: no drop took the drag, so it is let go.
+		if(!Control_Matrix_Script._LOCK_MOVE)
+		{
+			BERRY_DRAG = null;
+			BERRY_DROP = null;
+		}
+	}
 
 	public void OnDrop(PointerEventData eventData)
 	{

@@ -183,7 +183,7 @@ public class Snail_Script : MonoBehaviour {
 		else
 		{
 			// Running into another snail turns that snail around as well.
-			if(item != this.gameObject)
+			if(item != this.gameObject && item.GetComponent<Snail_Script>() != null)
 			{
 				item.GetComponent<Snail_Script>().Rotation();
 			}

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using LitJson;
 using Xunit;
 
@@ -86,9 +87,11 @@ public class Board_Tests
     [Fact]
     public void A_swap_that_makes_a_line_clears_it_into_the_baskets_and_refills_the_board()
     {
-        // A long drag swaps with the neighbour only.
+        // A long drag swaps with the neighbour only, also after a drag let go off the board.
         Game.Open_Level(4, 3);
         Game.Set_Board(With("8", "441434561"));
+        Params.MATRIX_BERRY[4, 4].OnBeginDrag(new PointerEventData(Params.MATRIX_BERRY[4, 4].gameObject));
+        Params.MATRIX_BERRY[4, 4].OnEndDrag(new PointerEventData(Params.MATRIX_BERRY[4, 4].gameObject));
         Game.Run("drag 8 3 8 0", "wait 4");
         Assert.Equal(new[] { 11, 11, 11, 12, 12, 12, 12, 12, 12 }, Capacities());
         Assert.True(Full());
@@ -125,7 +128,7 @@ public class Board_Tests
         Assert.All(Enumerable.Range(0, 9), c => Assert.True(Capacities()[c] < before[c]));
 
         // An L: a 3 x 3 clearer; swapped with a line clearer, both fire.
-        Game.Open_Level(4, 5);
+        Game.Open_Level(4, 12);
         Baskets(100);
         Game.Set_Board(With("6", "126456123", "7", "346612345", "8", "661634561"));
         Game.Run("drag 8 3 8 2", "wait 4");

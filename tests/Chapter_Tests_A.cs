@@ -94,7 +94,7 @@ public class Chapter_Tests_A
     [Fact]
     public void C4_clearing_dirty_berries_raises_the_water()
     {
-        Game.Open_Level(13, 2);
+        Game.Open_Level(13, 7);
         float water = GameObject.Find("Water_Image").transform.position.y;
         Game.Play(1);
         Assert.True(GameObject.Find("Water_Image").transform.position.y > water);
@@ -118,7 +118,9 @@ public class Chapter_Tests_A
     public void C6_an_apple_comes_in_on_the_belt()
     {
         Game.Open_Level(21, 3);
-        Assert.Equal("0", Play_Until("Condition_1", 5));
+        // Four in a line on the belt, found after the first move, make a special there; play goes on.
+        Game.Set_Board("123456113", "345612341", "561234561", "123456123", "111163456", "561234561", "123456123", "345612345", "561234561");
+        Assert.Equal("0", Play_Until("Condition_1", 5, "drag 1 8 0 8"));
         Assert.NotNull(GameObject.Find("Apple(Clone)"));
         Finished(true);
     }
@@ -126,7 +128,7 @@ public class Chapter_Tests_A
     [Fact]
     public void C7_strawberries_beside_the_cake_fill_it_and_it_flies_off()
     {
-        Game.Open_Level(25, 2);
+        Game.Open_Level(25, 4);
         Assert.Contains("Cake", Game_Host.View());
         Assert.Equal("0", Play_Until("Condition_1", 6));
         Finished(true);

@@ -86,15 +86,15 @@ public class Chapter_Tests_B
     }
 
     /// <summary>The mission board counts down one by one from the level's goal to 0.</summary>
-    static void Counts_Down(int level, int moves, Func<int[]> find = null)
+    static void Counts_Down(int level, int moves, Func<int[]> find = null, int seed = 1)
     {
-        Game.Open_Level(level, 1);
+        Game.Open_Level(level, seed);
         List<string> seen = Play(moves, () => Game.Text("Condition_1"), find);
         Assert.Equal(Enumerable.Range(0, int.Parse(seen[0]) + 1).Reverse().Select(n => n.ToString()), seen);
     }
 
     [Fact]
-    public void C8_a_sale_badge_at_50_percent_counts() { Counts_Down(29, 20); }
+    public void C8_a_sale_badge_at_50_percent_counts() { Counts_Down(29, 20, seed: 5); }
 
     [Fact]
     public void C9_kind_6_beside_the_blender_is_blended() { Counts_Down(33, 20); }

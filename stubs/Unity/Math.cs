@@ -56,6 +56,7 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Clamp(float v, float min, float max) { return Math.Max(min, Math.Min(max, v)); }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
