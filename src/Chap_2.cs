@@ -35,26 +35,26 @@ public class Chap_2 : Control_Matrix_Script
 	{
 		// Berry_Worm is a comma-separated list of berry IDs; its entry count (1 to 3) picks which
 		// goal board is spawned and how many counters are shown.
-		string[] array = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
-		if (array.Length == 1)
+		string[] worms = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
+		if (worms.Length == 1)
 		{
-			GameObject gameObject = Object.Instantiate(Board_1Worm, Board_Condition.position, Quaternion.identity, MainPanel) as GameObject;
+			Object.Instantiate(Board_1Worm, Board_Condition.position, Quaternion.identity, MainPanel);
 			// The counters are found by name after the board is instantiated, so the board prefab
 			// must contain objects named Condition_1..3.
 			txtCondition_1 = GameObject.Find("Condition_1").GetComponent<Text>();
 			txtCondition_1.text = MySetting.CURRENT_LEVEL.Condition_Win;
 		}
-		else if (array.Length == 2)
+		else if (worms.Length == 2)
 		{
-			GameObject gameObject2 = Object.Instantiate(Board_2Wrom, Board_Condition.position, Quaternion.identity, MainPanel) as GameObject;
+			Object.Instantiate(Board_2Wrom, Board_Condition.position, Quaternion.identity, MainPanel);
 			txtCondition_1 = GameObject.Find("Condition_1").GetComponent<Text>();
 			txtCondition_1.text = MySetting.CURRENT_LEVEL.Condition_Win;
 			txtCondition_2 = GameObject.Find("Condition_2").GetComponent<Text>();
 			txtCondition_2.text = MySetting.CURRENT_LEVEL.Condition_Win;
 		}
-		else if (array.Length == 3)
+		else if (worms.Length == 3)
 		{
-			GameObject gameObject3 = Object.Instantiate(Board_3Worm, Board_Condition.position, Quaternion.identity, MainPanel) as GameObject;
+			Object.Instantiate(Board_3Worm, Board_Condition.position, Quaternion.identity, MainPanel);
 			txtCondition_1 = GameObject.Find("Condition_1").GetComponent<Text>();
 			txtCondition_1.text = MySetting.CURRENT_LEVEL.Condition_Win;
 			txtCondition_2 = GameObject.Find("Condition_2").GetComponent<Text>();
@@ -115,8 +115,8 @@ public class Chap_2 : Control_Matrix_Script
 
 	public override bool Check_Finish_Level()
 	{
-		string[] array = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
-		if (array.Length == 1)
+		string[] worms = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
+		if (worms.Length == 1)
 		{
 			// With one worm type, a zero count never wins, even when Condition_Win is 0.
 			if (Worm_1 != 0 && Worm_1 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win))
@@ -124,14 +124,14 @@ public class Chap_2 : Control_Matrix_Script
 				return true;
 			}
 		}
-		else if (array.Length == 2)
+		else if (worms.Length == 2)
 		{
 			if (Worm_1 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win) && Worm_2 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win))
 			{
 				return true;
 			}
 		}
-		else if (array.Length == 3 && Worm_1 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win) && Worm_2 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win) && Worm_3 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win))
+		else if (worms.Length == 3 && Worm_1 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win) && Worm_2 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win) && Worm_3 >= int.Parse(MySetting.CURRENT_LEVEL.Condition_Win))
 		{
 			return true;
 		}
@@ -144,23 +144,23 @@ public class Chap_2 : Control_Matrix_Script
 	/// </summary>
 	private bool Check_Worm(string _id)
 	{
-		int num = 0;
+		int count = 0;
 		switch (_id.Trim())
 		{
 		case "2":
 			Worm_1++;
-			num = int.Parse(txtCondition_1.text);
-			txtCondition_1.text = ((num - 1 > 0) ? (num - 1).ToString() : "0");
+			count = int.Parse(txtCondition_1.text);
+			txtCondition_1.text = ((count - 1 > 0) ? (count - 1).ToString() : "0");
 			return true;
 		case "5":
 			Worm_2++;
-			num = int.Parse(txtCondition_2.text);
-			txtCondition_2.text = ((num - 1 > 0) ? (num - 1).ToString() : "0");
+			count = int.Parse(txtCondition_2.text);
+			txtCondition_2.text = ((count - 1 > 0) ? (count - 1).ToString() : "0");
 			return true;
 		case "6":
 			Worm_3++;
-			num = int.Parse(txtCondition_3.text);
-			txtCondition_3.text = ((num - 1 > 0) ? (num - 1).ToString() : "0");
+			count = int.Parse(txtCondition_3.text);
+			txtCondition_3.text = ((count - 1 > 0) ? (count - 1).ToString() : "0");
 			return true;
 		default:
 			return false;
@@ -173,7 +173,7 @@ public class Chap_2 : Control_Matrix_Script
 	/// </summary>
 	private void Remove_Berry_Worm()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; i++)
 		{
 			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; j++)
@@ -182,15 +182,14 @@ public class Chap_2 : Control_Matrix_Script
 				{
 					// The index is row times Height plus column, so it matches a row-major index
 					// only on square boards.
-					int num2 = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + j;
+					int index = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height + j;
 					Params.MATRIX_BERRY[i, j].IsLock = false;
-					add_Berry_Remove_To_List(num2, i, j);
-					GameObject gameObject = Params.MATRIX_BERRY[i, j].transform.GetChild(0).gameObject;
-					num++;
+					add_Berry_Remove_To_List(index, i, j);
+					count++;
 				}
 			}
 		}
-		if (num > 0)
+		if (count > 0)
 		{
 			StartCoroutine(Begin_Move_Berry_To_Basket());
 			return;
@@ -209,33 +208,33 @@ public class Chap_2 : Control_Matrix_Script
 		{
 			return;
 		}
-		string[] array = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
-		if (array.Length <= 0)
+		string[] worms = MySetting.CURRENT_LEVEL.Berry_Worm.Split(',');
+		if (worms.Length <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < worms.Length; i++)
 		{
-			int num = int.Parse(array[i].Trim());
-			ArrayList arrayList = new ArrayList();
+			int id = int.Parse(worms[i].Trim());
+			ArrayList lstSlot = new ArrayList();
 			for (int j = 0; j < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; j++)
 			{
 				for (int k = 0; k < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; k++)
 				{
-					if (Params.MATRIX_BERRY[j, k].getID == num)
+					if (Params.MATRIX_BERRY[j, k].getID == id)
 					{
-						arrayList.Add(Params.MATRIX_BERRY[j, k]);
+						lstSlot.Add(Params.MATRIX_BERRY[j, k]);
 					}
 				}
 			}
-			if (arrayList.Count <= 0)
+			if (lstSlot.Count <= 0)
 			{
 				continue;
 			}
-			int num2 = Random.Range(0, arrayList.Count);
-			GameObject gameObject = ((Slot_Script)arrayList[num2]).transform.GetChild(0).gameObject;
-			gameObject.GetComponent<Berry_Script>().InitWorm();
-			((Slot_Script)arrayList[num2]).IsLock = true;
+			int index = Random.Range(0, lstSlot.Count);
+			GameObject berry = ((Slot_Script)lstSlot[index]).transform.GetChild(0).gameObject;
+			berry.GetComponent<Berry_Script>().InitWorm();
+			((Slot_Script)lstSlot[index]).IsLock = true;
 		}
 	}
 
