@@ -48,16 +48,16 @@ public class Chap_3 : Control_Matrix_Script
 				Params.MATRIX_BERRY[MySetting.CURRENT_LEVEL.Chapter_of_Level.Row_Special - 1, i].gameObject.GetComponent<Image>().sprite = _BackGround_2;
 			}
 		}
-		Hashtable hashtable = MySetting.CURRENT_LEVEL.Table_Postion_Special();
-		int count = hashtable.Count;
+		Hashtable tblSpecial = MySetting.CURRENT_LEVEL.Table_Postion_Special();
+		int count = tblSpecial.Count;
 		for (int j = 0; j < count; j++)
 		{
-			Hashtable obj = (Hashtable)hashtable[j];
-			int row = (int)obj["X"];
-			int col = (int)obj["Y"];
-			GameObject gameObject = Params.MATRIX_BERRY[row, col].transform.GetChild(0).gameObject;
-			Vector3 position = gameObject.transform.position;
-			UnityEngine.Object.Destroy(gameObject);
+			Hashtable data = (Hashtable)tblSpecial[j];
+			int row = (int)data["X"];
+			int col = (int)data["Y"];
+			GameObject berry = Params.MATRIX_BERRY[row, col].transform.GetChild(0).gameObject;
+			Vector3 position = berry.transform.position;
+			UnityEngine.Object.Destroy(berry);
 			GameObject boom = UnityEngine.Object.Instantiate(_Boom, position, Quaternion.identity, Params.MATRIX_BERRY[row, col].transform) as GameObject;
 			Params.MATRIX_BERRY[row, col].IsLock = true;
 			// Each bomb starts with 10 turns; DownTime runs once per settled board with no bomb
@@ -85,7 +85,7 @@ public class Chap_3 : Control_Matrix_Script
 
 	public override void Action_End_Check_Again()
 	{
-		bool flag = false;
+		bool isRemoved = false;
 		// A locked slot in the row just above the special row means a bomb has reached it. That
 		// bomb is scored and flown down into the track.
 		for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; i++)
@@ -94,38 +94,38 @@ public class Chap_3 : Control_Matrix_Script
 			if (slot_Script.IsLock)
 			{
 				BoomReomved++;
-				GameObject gameObject = slot_Script.transform.GetChild(0).gameObject;
-				gameObject.transform.SetParent(MainPanel);
-				lst_Boom.Remove(gameObject);
-				Destroy_Boom(gameObject, i);
+				GameObject boom = slot_Script.transform.GetChild(0).gameObject;
+				boom.transform.SetParent(MainPanel);
+				lst_Boom.Remove(boom);
+				Destroy_Boom(boom, i);
 				slot_Script.IsLock = false;
 				slot_Script.IsEmpty = true;
-				flag = true;
+				isRemoved = true;
 			}
 		}
-		if (flag)
+		if (isRemoved)
 		{
 			SortAgain();
 		}
 		else
 		{
-			bool flag2 = false;
-			GameObject gameObject2 = null;
+			bool isOver = false;
+			GameObject slot_boom = null;
 			// Only the first bomb to reach 0 starts the game over; the rest are skipped this pass.
 			for (int j = 0; j < lst_Boom.Count; j++)
 			{
-				GameObject gameObject3 = (GameObject)lst_Boom[j];
-				gameObject3.GetComponent<Boom_Item_Script>().DownTime();
-				if (gameObject3.GetComponent<Boom_Item_Script>().Time == 0)
+				GameObject boom = (GameObject)lst_Boom[j];
+				boom.GetComponent<Boom_Item_Script>().DownTime();
+				if (boom.GetComponent<Boom_Item_Script>().Time == 0)
 				{
-					flag2 = true;
-					gameObject2 = gameObject3.transform.parent.gameObject;
+					isOver = true;
+					slot_boom = boom.transform.parent.gameObject;
 					break;
 				}
 			}
-			if (flag2)
+			if (isOver)
 			{
-				StartCoroutine(Action_GameOver(gameObject2));
+				StartCoroutine(Action_GameOver(slot_boom));
 			}
 			else
 			{
@@ -136,8 +136,8 @@ public class Chap_3 : Control_Matrix_Script
 
 	public override bool Check_Finish_Level()
 	{
-		int num = int.Parse(MySetting.CURRENT_LEVEL.Condition_Win);
-		if (BoomReomved >= num)
+		int Num_Win = int.Parse(MySetting.CURRENT_LEVEL.Condition_Win);
+		if (BoomReomved >= Num_Win)
 		{
 			return true;
 		}
@@ -225,8 +225,8 @@ public class Chap_3 : Control_Matrix_Script
 		float limit = 0.6f;
 		for (int i = 0; i < 10; i++)
 		{
-			float x = UnityEngine.Random.Range(0f - limit, limit) + position.x;
-			float y = UnityEngine.Random.Range(0f - limit, limit) + position.y;
+			float x = UnityEngine.Random.Range(-limit, limit) + position.x;
+			float y = UnityEngine.Random.Range(-limit, limit) + position.y;
 			GameObject water = Object.Instantiate(Water, position, Quaternion.identity) as GameObject;
 			float scale = UnityEngine.Random.Range(0.01f, 0.05f);
 			iTween.MoveTo(water, iTween.Hash("x", x, "y", y, "time", 0.5f, "easetype", iTween.EaseType.linear, "oncomplete", "OnComplete_Water_Anim", "oncompletetarget", base.gameObject, "oncompleteparams", water));
@@ -259,8 +259,8 @@ public class Chap_3 : Control_Matrix_Script
 		yield return new WaitForSeconds(0.02f);
 		iTween.MoveTo(special, iTween.Hash("position", Board_Condition.position, "time", 0.5f, "easetype", iTween.EaseType.linear));
 		yield return new WaitForSeconds(0.4f);
-		int num = int.Parse(txtCondition.text);
-		txtCondition.text = (((num - 1 > 0) ? (num - 1) : 0)).ToString();
+		int count = int.Parse(txtCondition.text);
+		txtCondition.text = (((count - 1 > 0) ? (count - 1) : 0)).ToString();
 		UnityEngine.Object.Destroy(special);
 	}
 }
