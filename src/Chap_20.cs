@@ -39,17 +39,17 @@ public class Chap_20 : Control_Matrix_Script
 
 	protected override void InitBoard_Mission()
 	{
-		GameObject gameObject = Object.Instantiate(Board_Mission, Board_Condition.position, Quaternion.identity, MainPanel) as GameObject;
-		if (gameObject.transform.childCount <= 0)
+		GameObject board = Object.Instantiate(Board_Mission, Board_Condition.position, Quaternion.identity, MainPanel) as GameObject;
+		if (board.transform.childCount <= 0)
 		{
 			return;
 		}
 		// The goal board's children are the letter slots checked by Check_Finish_Level and
 		// Check_Char.
-		child = new GameObject[gameObject.transform.childCount];
-		for (int i = 0; i < gameObject.transform.childCount; i++)
+		child = new GameObject[board.transform.childCount];
+		for (int i = 0; i < board.transform.childCount; i++)
 		{
-			child[i] = gameObject.transform.GetChild(i).gameObject;
+			child[i] = board.transform.GetChild(i).gameObject;
 		}
 	}
 
@@ -91,10 +91,9 @@ public class Chap_20 : Control_Matrix_Script
 	/// </summary>
 	public override bool Check_Finish_Level()
 	{
-		GameObject[] array = child;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject slot in child)
 		{
-			if (!gameObject.GetComponent<Char_Berry_Script>().Status())
+			if (!slot.GetComponent<Char_Berry_Script>().Status())
 			{
 				return false;
 			}
@@ -105,22 +104,22 @@ public class Chap_20 : Control_Matrix_Script
 	private void Action_Check_And_Add_Char_While_AddBerry_UpBerry(GameObject berry)
 	{
 		int getY = berry.transform.parent.gameObject.GetComponent<Slot_Script>().getY;
-		int num = -1;
+		int key = -1;
 		foreach (DictionaryEntry item in tbl_Char_Removed)
 		{
-			int num2 = (int)item.Value;
-			if (getY == num2)
+			int y = (int)item.Value;
+			if (getY == y)
 			{
-				GameObject gameObject = Object.Instantiate(_ico_Char, berry.transform.position, Quaternion.identity, berry.transform) as GameObject;
-				berry.GetComponent<Berry_Script>().myChild = gameObject;
-				num = (int)item.Key;
+				GameObject icon = Object.Instantiate(_ico_Char, berry.transform.position, Quaternion.identity, berry.transform) as GameObject;
+				berry.GetComponent<Berry_Script>().myChild = icon;
+				key = (int)item.Key;
 				break;
 			}
 		}
 		// At most one queued icon is consumed per berry that arrives.
-		if (num != -1)
+		if (key != -1)
 		{
-			tbl_Char_Removed.Remove(num);
+			tbl_Char_Removed.Remove(key);
 		}
 	}
 
@@ -129,26 +128,26 @@ public class Chap_20 : Control_Matrix_Script
 		tbl_Position_Char = new Hashtable();
 		// A third of the cells get an icon (integer division; for example 8x8 gives 21). The retry
 		// loop draws until it hits an unused cell.
-		int num = MySetting.CURRENT_LEVEL.Chapter_of_Level.Width * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height / 3;
-		int num2 = MySetting.CURRENT_LEVEL.Chapter_of_Level.Height * MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
-		for (int i = 0; i < num; i++)
+		int numChar = MySetting.CURRENT_LEVEL.Chapter_of_Level.Width * MySetting.CURRENT_LEVEL.Chapter_of_Level.Height / 3;
+		int numCell = MySetting.CURRENT_LEVEL.Chapter_of_Level.Height * MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
+		for (int i = 0; i < numChar; i++)
 		{
-			bool flag = true;
+			bool isRetry = true;
 			do
 			{
-				int num3 = Random.Range(0, num2);
-				if (!tbl_Position_Char.ContainsKey(num3))
+				int index = Random.Range(0, numCell);
+				if (!tbl_Position_Char.ContainsKey(index))
 				{
-					int num4 = num3 / MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
-					int num5 = num3 % MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
-					GameObject gameObject = Params.MATRIX_BERRY[num4, num5].transform.GetChild(0).gameObject;
-					GameObject gameObject2 = Object.Instantiate(_ico_Char, gameObject.transform.position, Quaternion.identity, gameObject.transform) as GameObject;
-					gameObject.GetComponent<Berry_Script>().myChild = gameObject2;
-					tbl_Position_Char.Add(num3, 1);
-					flag = false;
+					int row = index / MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
+					int col = index % MySetting.CURRENT_LEVEL.Chapter_of_Level.Width;
+					GameObject berry = Params.MATRIX_BERRY[row, col].transform.GetChild(0).gameObject;
+					GameObject icon = Object.Instantiate(_ico_Char, berry.transform.position, Quaternion.identity, berry.transform) as GameObject;
+					berry.GetComponent<Berry_Script>().myChild = icon;
+					tbl_Position_Char.Add(index, 1);
+					isRetry = false;
 				}
 			}
-			while (flag);
+			while (isRetry);
 		}
 	}
 
@@ -159,59 +158,59 @@ public class Chap_20 : Control_Matrix_Script
 	private void Init_Table_Char_Random()
 	{
 		tbl_Char_Random = new Hashtable();
-		Hashtable hashtable = MySetting.CURRENT_LEVEL.Table_Postion_Special();
-		foreach (DictionaryEntry item in hashtable)
+		Hashtable tblSpecial = MySetting.CURRENT_LEVEL.Table_Postion_Special();
+		foreach (DictionaryEntry item in tblSpecial)
 		{
-			Hashtable obj = item.Value as Hashtable;
-			int num = (int)obj["X"];
-			int num2 = (int)obj["Y"];
-			for (int i = 0; i < num2; i++)
+			Hashtable data = item.Value as Hashtable;
+			int code = (int)data["X"];
+			int count = (int)data["Y"];
+			for (int i = 0; i < count; i++)
 			{
-				bool flag = true;
+				bool isRetry = true;
 				do
 				{
-					int num3 = Random.Range(0, 100);
-					if (!tbl_Char_Random.ContainsKey(num3))
+					int index = Random.Range(0, 100);
+					if (!tbl_Char_Random.ContainsKey(index))
 					{
-						tbl_Char_Random.Add(num3, num);
-						flag = false;
+						tbl_Char_Random.Add(index, code);
+						isRetry = false;
 					}
 				}
-				while (flag);
+				while (isRetry);
 			}
 		}
 	}
 
 	private void Init_Char(GameObject berry)
 	{
-		GameObject gameObject = berry.transform.parent.gameObject;
-		int num = Random_Char();
-		GameObject original = Char_B;
-		switch (num)
+		GameObject slot = berry.transform.parent.gameObject;
+		int code = Random_Char();
+		GameObject prefab = Char_B;
+		switch (code)
 		{
 		case 1:
-			original = Char_B;
+			prefab = Char_B;
 			break;
 		case 2:
-			original = Char_E;
+			prefab = Char_E;
 			break;
 		case 3:
-			original = Char_R;
+			prefab = Char_R;
 			break;
 		case 4:
-			original = Char_Y;
+			prefab = Char_Y;
 			break;
 		default:
-			original = Char_B;
+			prefab = Char_B;
 			break;
 		}
-		GameObject gameObject2 = Object.Instantiate(original, gameObject.transform.position, Quaternion.identity, MainPanel) as GameObject;
-		Vector3 localScale = gameObject2.transform.localScale;
+		GameObject myChar = Object.Instantiate(prefab, slot.transform.position, Quaternion.identity, MainPanel) as GameObject;
+		Vector3 localScale = myChar.transform.localScale;
 		localScale.x = 1.5f;
 		localScale.y = 1.5f;
-		gameObject2.transform.localScale = localScale;
-		iTween.MoveTo(gameObject2, iTween.Hash("position", Board_Condition.position, "time", 0.5f, "easetype", iTween.EaseType.linear, "delay", 0.1f, "oncomplete", "Oncomplete_Move_Top", "oncompletetarget", base.gameObject, "oncompleteparams", gameObject2));
-		Check_Char(gameObject2);
+		myChar.transform.localScale = localScale;
+		iTween.MoveTo(myChar, iTween.Hash("position", Board_Condition.position, "time", 0.5f, "easetype", iTween.EaseType.linear, "delay", 0.1f, "oncomplete", "Oncomplete_Move_Top", "oncompletetarget", base.gameObject, "oncompleteparams", myChar));
+		Check_Char(myChar);
 	}
 
 	/// <summary>
@@ -236,13 +235,12 @@ public class Chap_20 : Control_Matrix_Script
 
 	private void Check_Char(GameObject _myChar)
 	{
-		GameObject[] array = child;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject slot in child)
 		{
 			// Only the first matching slot that is still unfilled, compared by tag, is marked.
-			if (!gameObject.GetComponent<Char_Berry_Script>().Status() && gameObject.tag == _myChar.tag)
+			if (!slot.GetComponent<Char_Berry_Script>().Status() && slot.tag == _myChar.tag)
 			{
-				gameObject.GetComponent<Char_Berry_Script>().Action_Unline();
+				slot.GetComponent<Char_Berry_Script>().Action_Unline();
 				break;
 			}
 		}
