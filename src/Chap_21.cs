@@ -39,11 +39,11 @@ public class Chap_21 : Control_Matrix_Script
 	public override void Init_Special()
 	{
 		Misson_ButterFly = int.Parse(MySetting.CURRENT_LEVEL.Condition_Win.Trim());
-		Hashtable hashtable = MySetting.CURRENT_LEVEL.Table_Postion_Special();
+		Hashtable tblSpecial = MySetting.CURRENT_LEVEL.Table_Postion_Special();
 		// The initial butterfly count is the Y of entry 0 in the special-position table.
-		Hashtable hashtable2 = hashtable[0] as Hashtable;
-		int num = (int)hashtable2["Y"];
-		for (int i = 0; i < num; i++)
+		Hashtable data = tblSpecial[0] as Hashtable;
+		int count = (int)data["Y"];
+		for (int i = 0; i < count; i++)
 		{
 			Init_ButterFly();
 		}
@@ -87,54 +87,54 @@ public class Chap_21 : Control_Matrix_Script
 	private void Init_ButterFly()
 	{
 		// The upper bound is exclusive, so draws are 1 to 4; a draw of 4 falls to the default.
-		int num = Random.Range(1, 5);
-		int index = 1;
-		int index2 = 1;
-		bool flag = true;
-		GameObject gameObject = null;
-		Transform transform;
-		switch (num)
+		int pos = Random.Range(1, 5);
+		int row = 1;
+		int col = 1;
+		bool isRetry = true;
+		GameObject berry = null;
+		Transform startPos;
+		switch (pos)
 		{
 		case 1:
-			transform = Pos_1;
+			startPos = Pos_1;
 			break;
 		case 2:
-			transform = Pos_2;
+			startPos = Pos_2;
 			break;
 		case 3:
-			transform = Pos_3;
+			startPos = Pos_3;
 			break;
 		default:
-			transform = Pos_4;
+			startPos = Pos_4;
 			break;
 		}
 		// The loop retries until it finds a berry with no child; if every berry has one, it never
 		// ends.
 		do
 		{
-			index = Random.Range(0, MySetting.CURRENT_LEVEL.Chapter_of_Level.Height);
-			index2 = Random.Range(0, MySetting.CURRENT_LEVEL.Chapter_of_Level.Width);
-			gameObject = Params.MATRIX_BERRY[index, index2].gameObject.transform.GetChild(0).gameObject;
-			if (gameObject.GetComponent<Berry_Script>().myChild == null)
+			row = Random.Range(0, MySetting.CURRENT_LEVEL.Chapter_of_Level.Height);
+			col = Random.Range(0, MySetting.CURRENT_LEVEL.Chapter_of_Level.Width);
+			berry = Params.MATRIX_BERRY[row, col].transform.GetChild(0).gameObject;
+			if (berry.GetComponent<Berry_Script>().myChild == null)
 			{
-				flag = false;
+				isRetry = false;
 			}
 		}
-		while (flag);
-		GameObject gameObject2 = Object.Instantiate(_ButterFly, transform.position, Quaternion.identity, MainPanel) as GameObject;
-		iTween.MoveTo(gameObject2, iTween.Hash("position", gameObject.transform.position, "time", 0.7f, "easetype", iTween.EaseType.linear));
-		gameObject.GetComponent<Berry_Script>().myChild = gameObject2;
-		gameObject2.transform.SetParent(gameObject.transform);
+		while (isRetry);
+		GameObject butterFly = Object.Instantiate(_ButterFly, startPos.position, Quaternion.identity, MainPanel) as GameObject;
+		iTween.MoveTo(butterFly, iTween.Hash("position", berry.transform.position, "time", 0.7f, "easetype", iTween.EaseType.linear));
+		berry.GetComponent<Berry_Script>().myChild = butterFly;
+		butterFly.transform.SetParent(berry.transform);
 	}
 
 	private void Remove_ButterFly(GameObject berry)
 	{
 		num_ButterFly_Removed++;
-		GameObject gameObject = berry.GetComponent<Berry_Script>().myChild;
-		gameObject.transform.SetParent(MainPanel);
-		iTween.ScaleTo(gameObject, iTween.Hash("x", 1.5f, "y", 1.5f, "time", 0.02f, "easetype", iTween.EaseType.linear));
-		iTween.MoveTo(gameObject, iTween.Hash("position", Board_Condition.position, "time", 0.7f, "easetype", iTween.EaseType.linear, "oncomplete", "OnComplete_Fly_Remove", "oncompletetarget", base.gameObject, "oncompleteparams", gameObject));
-		gameObject.GetComponent<Animator>().SetBool("isFly", true);
+		GameObject butterFly = berry.GetComponent<Berry_Script>().myChild;
+		butterFly.transform.SetParent(MainPanel);
+		iTween.ScaleTo(butterFly, iTween.Hash("x", 1.5f, "y", 1.5f, "time", 0.02f, "easetype", iTween.EaseType.linear));
+		iTween.MoveTo(butterFly, iTween.Hash("position", Board_Condition.position, "time", 0.7f, "easetype", iTween.EaseType.linear, "oncomplete", "OnComplete_Fly_Remove", "oncompletetarget", base.gameObject, "oncompleteparams", butterFly));
+		butterFly.GetComponent<Animator>().SetBool("isFly", true);
 	}
 
 	public void OnComplete_Fly_Remove(GameObject _butterFly)
