@@ -14,7 +14,7 @@ public class Chap_4 : Control_Matrix_Script
 	public Sprite BackGround_WaterBar_1, BackGround_WaterBar_2, BackGround_WaterBar_3;
 	private GameObject Water_Image;
 	private float _Y;
-	private float num;
+	private float numWaterLine;
 	private float Water_Level;
 	private int _Condition;
 	private int limit_dirty_in_row = 3;
@@ -65,11 +65,11 @@ public class Chap_4 : Control_Matrix_Script
 		if (tb_Postion.Count > 0) {
 				
 				
-			num = tb_Postion.Count;
+			numWaterLine = tb_Postion.Count;
 				
 			// Rows of water needed per pair of water lines; with Height 9 and 4 lines this is
 			// (int)(8 / 2) = 4.
-			_Condition = (int)((MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1) / (num * 0.5f));
+			_Condition = (int)((MySetting.CURRENT_LEVEL.Chapter_of_Level.Height - 1) / (numWaterLine * 0.5f));
 				
 			//********* Init Water_Line
 			for (int i = 0; i < tb_Postion.Count; i++) {
@@ -194,13 +194,13 @@ public class Chap_4 : Control_Matrix_Script
 	public override void Action_End_Check_Again () {
 		if (_Turn_On_Water) {
 			// The water rises or falls by half the number of water lines on each check.
-			Water_Level += num / 2;
+			Water_Level += numWaterLine / 2;
 			_bWater_Fall = true;
 			// The rise is animated by falling drops; the water image moves only when the first
 			// drop lands.
 			TurnOn_TurnOff_WaterLine (true);
 		} else {
-			Water_Level -= num / 2;
+			Water_Level -= numWaterLine / 2;
 			_bWater_Fall = false;
 			Water_Up_Down (false);
 		}
@@ -257,11 +257,11 @@ public class Chap_4 : Control_Matrix_Script
 
 			if (_Up) {
 				posInit = Water_Image.transform.position;
-				// Each step moves the image by num * 0.33 world units, so 4 lines move it 1.32.
-				posInit.y += num * 0.33f;
+				// Each step moves the image by numWaterLine * 0.33 world units, so 4 lines move it 1.32.
+				posInit.y += numWaterLine * 0.33f;
 			} else {
 				posInit = Water_Image.transform.position;
-				posInit.y -= num * 0.33f;
+				posInit.y -= numWaterLine * 0.33f;
 			}
 
 			Vector3 posInitWater = posInit;
