@@ -103,16 +103,16 @@ public class Chap_16 : Control_Matrix_Script
     //Handle UI
     private void Augment_Condition()
     {
-        int ItemA = int.Parse(txtCondition.text.Trim());
-        txtCondition.text = (ItemA + 1) + string.Empty;
+        int count = int.Parse(txtCondition.text.Trim());
+        txtCondition.text = (count + 1) + string.Empty;
     }
     /// <summary>
     /// Clamped at zero so clearing extra bugs never makes the goal negative.
     /// </summary>
     private void Diminish_Condition()
     {
-        int ItemA = int.Parse(txtCondition.text.Trim());
-        if (ItemA > 0)
-            txtCondition.text = (ItemA - 1) + string.Empty;
+        int count = int.Parse(txtCondition.text.Trim());
+        if (count > 0)
+            txtCondition.text = (count - 1) + string.Empty;
     }
 }

@@ -105,9 +105,9 @@ public class Chap_17 : Control_Matrix_Script
 
         parentOfLadyBird.GetComponent<Slot_Script>().IsLock = false;
 
-        int ItemA = int.Parse(txtCondition.text.Trim());
-        if(ItemA>0)
-        txtCondition.text = (ItemA - 1) + string.Empty;
+        int count = int.Parse(txtCondition.text.Trim());
+        if(count>0)
+        txtCondition.text = (count - 1) + string.Empty;
     }
     /*******************Init_Setting_By_Level*******************/
     private void Init_LadyBird_In_LoadGame(int index)

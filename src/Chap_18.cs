@@ -45,9 +45,9 @@ public class Chap_18 : Control_Matrix_Script
         // Clearing a berry that holds a web or a spider lowers the goal and destroys the child.
         if(berryRemove.GetComponent<Berry_Script>().myChild!=null)
         {
-            int ItemA = int.Parse(txtCondition.text.Trim());
-            if(ItemA>0)
-            txtCondition.text = (ItemA - 1) + string.Empty;
+            int count = int.Parse(txtCondition.text.Trim());
+            if(count>0)
+            txtCondition.text = (count - 1) + string.Empty;
             Destroy(berryRemove.GetComponent<Berry_Script>().myChild);
         }
         return base.Action_Begin_Remove_Berry(berryRemove);
@@ -119,7 +119,7 @@ public class Chap_18 : Control_Matrix_Script
     /**************Fuss***************/
     private void Action_Add_Wel()
     {
-        int ItemA = int.Parse(txtCondition.text.Trim());
-        txtCondition.text = (ItemA + 1) + string.Empty;
+        int count = int.Parse(txtCondition.text.Trim());
+        txtCondition.text = (count + 1) + string.Empty;
     }
 }

@@ -90,9 +90,9 @@ public class Chap_19 : Control_Matrix_Script
         // Only a web lowers the web counter. A spider or ladybird child is kept.
         if (berryRemove.GetComponent<Berry_Script>().myChild != null && berryRemove.GetComponent<Berry_Script>().myChild.tag!=null && berryRemove.GetComponent<Berry_Script>().myChild.tag == "Wel")
         {
-            int ItemA = int.Parse(txtCondition_Wel.text.Trim());
-            if (ItemA > 0)
-                txtCondition_Wel.text = (ItemA - 1) + string.Empty;
+            int count = int.Parse(txtCondition_Wel.text.Trim());
+            if (count > 0)
+                txtCondition_Wel.text = (count - 1) + string.Empty;
             Destroy(berryRemove.GetComponent<Berry_Script>().myChild);
         }
         return base.Action_Begin_Remove_Berry(berryRemove);
@@ -171,9 +171,9 @@ public class Chap_19 : Control_Matrix_Script
 
         parentOfLadyBird.GetComponent<Slot_Script>().IsLock = false;
 
-        int ItemA = int.Parse(txtCondition_LadyBird.text.Trim());
-        if (ItemA > 0)
-            txtCondition_LadyBird.text = (ItemA - 1) + string.Empty;
+        int count = int.Parse(txtCondition_LadyBird.text.Trim());
+        if (count > 0)
+            txtCondition_LadyBird.text = (count - 1) + string.Empty;
     }
     /// <summary>
     /// Removing a spider frees its slot but changes no counter.
@@ -262,8 +262,8 @@ public class Chap_19 : Control_Matrix_Script
     /**********************Fuss*************************/
     private void Action_Add_Wel()
     {
-        int ItemA = int.Parse(txtCondition_Wel.text.Trim());
-        txtCondition_Wel.text = (ItemA + 1) + string.Empty;
+        int count = int.Parse(txtCondition_Wel.text.Trim());
+        txtCondition_Wel.text = (count + 1) + string.Empty;
     }
     /// <summary>
     /// Ladybirds born during play join the list and raise the ladybird goal by one.
