@@ -127,8 +127,7 @@ public class Chap_5 : Control_Matrix_Script
 																int hash = i * MySetting.CURRENT_LEVEL.Chapter_of_Level.Width + j;
 																Params.MATRIX_BERRY [i, j].IsLock = true;
 																tbl_Snow.Add (hash, berrytemp);
-														} else
-														;
+														}
 												} else
 														Params.MATRIX_BERRY [i, j].IsLock = false;
 										} else

@@ -1435,22 +1435,22 @@ public class Control_Matrix_Script : MonoBehaviour
     /// </summary>
     protected void checkCanPlayCountinue()
     {
-        bool flag = false;
+        bool isPlayable = false;
         for (int row = 0; row < MySetting.CURRENT_LEVEL.Chapter_of_Level.Height; row++)
         {
             for (int col = 0; col < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; col++)
             {
                 if (!Params.MATRIX_BERRY[row, col].IsLock && this.Find_Direct_Move(row, col) != DirectMove.NONE)
                 {
-                    Hashtable tempX = new Hashtable();
-                    tempX["X"] = row;
-                    tempX["Y"] = col;
-                    this.tbl_Suggest.Add(this.tbl_Suggest.Count, tempX);
-                    flag = true;
+                    Hashtable pos = new Hashtable();
+                    pos["X"] = row;
+                    pos["Y"] = col;
+                    this.tbl_Suggest.Add(this.tbl_Suggest.Count, pos);
+                    isPlayable = true;
                 }
             }
         }
-        if (!flag)
+        if (!isPlayable)
         {
             gridBasket.SendMessage("Action_GameOver", "You Can't Move \nGAME OVER ");
         }
