@@ -236,8 +236,8 @@ public class Chap_6 : Control_Matrix_Script {
                 int x_2 = (int)tbl_2["X"];
                 int y_2 = (int)tbl_2["Y"];
 
-                GameObject slot_1 = (GameObject)Params.MATRIX_BERRY[x_1, y_1].gameObject;
-                GameObject slot_2 = (GameObject)Params.MATRIX_BERRY[x_2, y_2].gameObject;
+                GameObject slot_1 = Params.MATRIX_BERRY[x_1, y_1].gameObject;
+                GameObject slot_2 = Params.MATRIX_BERRY[x_2, y_2].gameObject;
                 if (slot_1.transform.childCount == 0 || slot_2.transform.childCount == 0) {
                     wait = true;
                     break;
