@@ -29,14 +29,14 @@ public class Read_Chapter_Script :ReadJson_Script
             {
                 // A missing numeric field becomes -1; a non-numeric one throws and ends the try
                 // block, leaving every later field at its default.
-                result.Height = this.getData(jsonData[chap], "row") != null ? Int32.Parse(this.getData(jsonData[chap], "row").ToString()) : -1;
-                result.Width = this.getData(jsonData[chap], "col") != null ? Int32.Parse(this.getData(jsonData[chap], "col").ToString()) : -1;
-                result.Row_Special = this.getData(jsonData[chap], "row_special") != null ? Int32.Parse(this.getData(jsonData[chap], "row_special").ToString()) : -1;
-                result.Basket_Capacity = this.getData(jsonData[chap], "basket_capacity") != null ? Int32.Parse(this.getData(jsonData[chap], "basket_capacity").ToString()) : -1;
-                result.Chapter_Mission = this.getData(jsonData[chap], "chapter_mission")!=null? this.getData(jsonData[chap], "chapter_mission").ToString():null;
-                string special_fall = this.getData(jsonData[chap], "special_fall") != null ? this.getData(jsonData[chap], "special_fall").ToString() : null;
-                string background_slot = this.getData(jsonData[chap], "background_slot") != null ? this.getData(jsonData[chap], "background_slot").ToString() : null;
-                string special_check = this.getData(jsonData[chap], "special_check") != null ? this.getData(jsonData[chap], "special_check").ToString() : null;
+                result.Height = this.getData(jsonData[chap], Chapter.STRING_HEIGHT) != null ? Int32.Parse(this.getData(jsonData[chap], Chapter.STRING_HEIGHT).ToString()) : -1;
+                result.Width = this.getData(jsonData[chap], Chapter.STRING_WIDTH) != null ? Int32.Parse(this.getData(jsonData[chap], Chapter.STRING_WIDTH).ToString()) : -1;
+                result.Row_Special = this.getData(jsonData[chap], Chapter.STRING_ROW_SPECIAL) != null ? Int32.Parse(this.getData(jsonData[chap], Chapter.STRING_ROW_SPECIAL).ToString()) : -1;
+                result.Basket_Capacity = this.getData(jsonData[chap], Chapter.STRING_BASKET_CAPACITY) != null ? Int32.Parse(this.getData(jsonData[chap], Chapter.STRING_BASKET_CAPACITY).ToString()) : -1;
+                result.Chapter_Mission = this.getData(jsonData[chap], Chapter.STRING_CHAPTER_MISSION)!=null? this.getData(jsonData[chap], Chapter.STRING_CHAPTER_MISSION).ToString():null;
+                string special_fall = this.getData(jsonData[chap], Chapter.STRING_SPECIAL_FALL) != null ? this.getData(jsonData[chap], Chapter.STRING_SPECIAL_FALL).ToString() : null;
+                string background_slot = this.getData(jsonData[chap], Chapter.STRING_BACKGROUND_SLOT) != null ? this.getData(jsonData[chap], Chapter.STRING_BACKGROUND_SLOT).ToString() : null;
+                string special_check = this.getData(jsonData[chap], Chapter.STRING_SPECIAL_CHECK) != null ? this.getData(jsonData[chap], Chapter.STRING_SPECIAL_CHECK).ToString() : null;
 
                 // special_fall and special_check are on for any value except missing or "false";
                 // background_slot is the reverse and is on unless set to something other than
@@ -68,7 +68,7 @@ public class Read_Chapter_Script :ReadJson_Script
                     result.Special_Check = true;
                 }
 
-                string check_time=this.getData(jsonData[chap], "check_time") != null ? this.getData(jsonData[chap], "check_time").ToString() : null;
+                string check_time=this.getData(jsonData[chap], Chapter.STRING_CHECK_TIME) != null ? this.getData(jsonData[chap], Chapter.STRING_CHECK_TIME).ToString() : null;
                 // A missing check_time throws on Trim and falls into the catch, and a value
                 // outside 0-4 leaves the default; in both cases Check_Time keeps its default enum
                 // value.

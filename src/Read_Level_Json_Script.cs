@@ -27,12 +27,12 @@ public class Read_Level_Json_Script : ReadJson_Script
                 // Loaded first, so if a later field throws the level still has its chapter.
                 result.Load_Chapter_Setting(lvl);
 
-                result.Condition_Win = this.getData(jsonData[lvl], "conditionwin") != null ? this.getData(jsonData[lvl], "conditionwin").ToString() : null;
-                result.Possition_Special = this.getData(jsonData[lvl], "position_special") != null ? this.getData(jsonData[lvl], "position_special").ToString() : null;
-                result.Berry_Worm = this.getData(jsonData[lvl], "berry_worm") != null ? this.getData(jsonData[lvl], "berry_worm").ToString() : null;
-                result.Sprite_Bel = this.getData(jsonData[lvl], "bel") != null ? this.getData(jsonData[lvl], "bel").ToString() : null;
-                result.Percent_Random = this.getData(jsonData[lvl], "percent_random") != null ? this.getData(jsonData[lvl], "percent_random").ToString() : null;
-                result.Array_Berry_Init = this.getJsonData(jsonData[lvl], "berry_init") != null ? this.getJsonData(jsonData[lvl], "berry_init") : null;
+                result.Condition_Win = this.getData(jsonData[lvl], Level.STRING_CONDITION_WIN) != null ? this.getData(jsonData[lvl], Level.STRING_CONDITION_WIN).ToString() : null;
+                result.Possition_Special = this.getData(jsonData[lvl], Level.STRING_POSITION_SPECIAL) != null ? this.getData(jsonData[lvl], Level.STRING_POSITION_SPECIAL).ToString() : null;
+                result.Berry_Worm = this.getData(jsonData[lvl], Level.STRING_BERRY_WORM) != null ? this.getData(jsonData[lvl], Level.STRING_BERRY_WORM).ToString() : null;
+                result.Sprite_Bel = this.getData(jsonData[lvl], Level.STRING_SPRITE_BEL) != null ? this.getData(jsonData[lvl], Level.STRING_SPRITE_BEL).ToString() : null;
+                result.Percent_Random = this.getData(jsonData[lvl], Level.STRING_PERCENT_RANDOM_BERRY) != null ? this.getData(jsonData[lvl], Level.STRING_PERCENT_RANDOM_BERRY).ToString() : null;
+                result.Array_Berry_Init = this.getJsonData(jsonData[lvl], Level.STRING_BERRY_INIT) != null ? this.getJsonData(jsonData[lvl], Level.STRING_BERRY_INIT) : null;
 
             }
             catch { }
