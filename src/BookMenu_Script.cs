@@ -95,7 +95,7 @@ public class BookMenu_Script : MonoBehaviour
         SoundManager.INSTANCE.Play_Stop_Menu(true);
         yield return StartCoroutine(Move_To_Level_Unlock());
         // Four levels per chapter, e.g. 5 books give 20 levels.
-        Params.Max_Level = lstBook.Length * 4;
+        Params.Max_Level = lstBook.Length * Chapter.LEVEL_IN_CHAPTER;
 
         Panel_Waiting.SetActive(false);
 
@@ -216,7 +216,7 @@ public class BookMenu_Script : MonoBehaviour
 
 
             // Chapter 2 and level 3 give (2 - 1) * 4 + 3 = 7.
-            int total_level = ((int.Parse(Number_Chapter.text.ToString()) - 1) * 4) + number_of_level;
+            int total_level = ((int.Parse(Number_Chapter.text.ToString()) - 1) * Chapter.LEVEL_IN_CHAPTER) + number_of_level;
 
             if (Allow_Unlock(total_level))
             {

@@ -71,10 +71,10 @@ public class Book_Script : MonoBehaviour
         #region Show chapter Number::
         // Chapter 3 shows 9, 10, 11 and 12.
         int chap_num = int.Parse(Number_Chapter.text.Trim());
-        this.Num_1.text = (((chap_num - 1) * 4) + 1).ToString();
-        this.Num_2.text = (((chap_num - 1) * 4) + 2).ToString();
-        this.Num_3.text = (((chap_num - 1) * 4) + 3).ToString();
-        this.Num_4.text = (((chap_num - 1) * 4) + 4).ToString();
+        this.Num_1.text = (((chap_num - 1) * Max_Level_In_Chap) + 1).ToString();
+        this.Num_2.text = (((chap_num - 1) * Max_Level_In_Chap) + 2).ToString();
+        this.Num_3.text = (((chap_num - 1) * Max_Level_In_Chap) + 3).ToString();
+        this.Num_4.text = (((chap_num - 1) * Max_Level_In_Chap) + 4).ToString();
         Lock_Level(chap_num, this.gameObject);
         #endregion
     }
@@ -85,7 +85,7 @@ public class Book_Script : MonoBehaviour
     /// </summary>
     public void Lock_Level(int Chap,GameObject Book)
     {
-        int start_index_level = (Chap*4)-4;
+        int start_index_level = (Chap*Max_Level_In_Chap)-Max_Level_In_Chap;
 
         int level_unlock = Player_Pref_Script.getLevel();
 

@@ -42,8 +42,8 @@ public class Chap_11 : Control_Matrix_Script
     {
         // The level's position in the chapter, 1 to 4: LEVEL_LOAD 8 gives 8 % 4 = 0, mapped to 4.
         int level = 1;
-        level = Scene_1_Manager.LEVEL_LOAD % 4;
-        if (level == 0) level = 4;
+        level = Scene_1_Manager.LEVEL_LOAD % Level_In_Chap;
+        if (level == 0) level = Level_In_Chap;
         // Each basket loses capacity equal to that position.
         for (int i = 0; i < MySetting.CURRENT_LEVEL.Chapter_of_Level.Width; i++)
         {

@@ -59,7 +59,7 @@ public class Chap_12 : Control_Matrix_Script {
 		//Update Box of TBL
 		foreach (DictionaryEntry item in tbl_Position_Special) {
 			int key = (int)item.Key;
-			int boxIndex = (int)key / Capacity_Box;
+			int boxIndex = key / Capacity_Box;
 			Hashtable tbl = (Hashtable)item.Value;
 			int x = (int)tbl ["X"];
 			int y = (int)tbl ["Y"];
@@ -112,9 +112,8 @@ public class Chap_12 : Control_Matrix_Script {
 
 	private void Action_Box_Full(int index){
 		Disminish_Condition ();
-		// Uses the literal 4 instead of Capacity_Box, so both must change together.
-		int fr = index * 4;
-		int to = fr + 4;
+		int fr = index * Capacity_Box;
+		int to = fr + Capacity_Box;
 
 		Hashtable tbl = (Hashtable)tbl_Position_Special [fr];
 		int x = (int)tbl ["X"];

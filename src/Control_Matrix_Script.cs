@@ -118,7 +118,7 @@ public class Control_Matrix_Script : MonoBehaviour
     protected virtual void Init_Panel_Guide()
     {
         // The guide panel appears only when LEVEL_LOAD % 4 == 1, for example levels 1, 5 and 9.
-        if (Panel_Guide != null && Scene_1_Manager.LEVEL_LOAD % 4 == 1)
+        if (Panel_Guide != null && Scene_1_Manager.LEVEL_LOAD % Chapter.LEVEL_IN_CHAPTER == 1)
         {
             GameObject panel = Instantiate(Panel_Guide, this.MainPanel.position, Quaternion.identity, this.MainPanel) as GameObject;
         }
