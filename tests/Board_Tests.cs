@@ -1,4 +1,4 @@
-// Scene_1, the board (G1-G6), through the host's scenes, on boards the player would see.
+// Scene_1, the board, through the host's scenes, on boards the player would see.
 using System;
 using System.Linq;
 using UnityEngine;

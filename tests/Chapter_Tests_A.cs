@@ -1,4 +1,4 @@
-// C1-C7: the first level of chapters 1-7 played from the menu to Scene_Finish.
+// The first level of chapters 1-7 played from the menu to Scene_Finish.
 using UnityEngine;
 using Xunit;
 
@@ -51,7 +51,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C1_a_special_berry_made_counts_down_the_buzz_goal()
+    public void Chapter_1_a_special_berry_made_counts_down_the_buzz_goal()
     {
         Game.Open_Level(1);
         Assert.Equal("1", Game.Text("Condition_1"));
@@ -60,7 +60,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C2_berries_of_the_worm_kind_are_collected()
+    public void Chapter_2_berries_of_the_worm_kind_are_collected()
     {
         Game.Open_Level(5);
         Assert.Contains(":Worm", Game_Host.View());
@@ -70,7 +70,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C3_the_bomb_delivered_to_the_track_wins()
+    public void Chapter_3_the_bomb_delivered_to_the_track_wins()
     {
         Game.Open_Level(9);
         Assert.Equal("10", Game.Text("Txt_Time"));
@@ -79,7 +79,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C3_a_bomb_counting_down_to_zero_loses()
+    public void Chapter_3_a_bomb_counting_down_to_zero_loses()
     {
         Game.Open_Level(9);
         Game.Run("drag 5 5 6 5", "wait 4");
@@ -92,7 +92,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C4_clearing_dirty_berries_raises_the_water()
+    public void Chapter_4_clearing_dirty_berries_raises_the_water()
     {
         Game.Open_Level(13, 7);
         float water = GameObject.Find("Water_Image").transform.position.y;
@@ -104,7 +104,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C5_snow_falls_turns_to_ice_and_clearing_the_ice_wins()
+    public void Chapter_5_snow_falls_turns_to_ice_and_clearing_the_ice_wins()
     {
         Game.Open_Level(17);
         Assert.Contains(":Snow", Game_Host.View());
@@ -115,7 +115,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C6_an_apple_comes_in_on_the_belt()
+    public void Chapter_6_an_apple_comes_in_on_the_belt()
     {
         Game.Open_Level(21, 3);
         // Four in a line on the belt, found after the first move, make a special there; play goes on.
@@ -126,7 +126,7 @@ public class Chapter_Tests_A
     }
 
     [Fact]
-    public void C7_strawberries_beside_the_cake_fill_it_and_it_flies_off()
+    public void Chapter_7_strawberries_beside_the_cake_fill_it_and_it_flies_off()
     {
         Game.Open_Level(25, 4);
         Assert.Contains("Cake", Game_Host.View());

@@ -1,4 +1,4 @@
-// C8-C14: each chapter's first level played from the menu to Scene_Finish won, watching the
+// Chapters 8-14: each chapter's first level played from the menu to Scene_Finish won, watching the
 // mission counter as the chapter counts it.
 using System;
 using System.Collections.Generic;
@@ -94,16 +94,16 @@ public class Chapter_Tests_B
     }
 
     [Fact]
-    public void C8_a_sale_badge_at_50_percent_counts() { Counts_Down(29, 20, seed: 5); }
+    public void Chapter_8_a_sale_badge_at_50_percent_counts() { Counts_Down(29, 20, seed: 5); }
 
     [Fact]
-    public void C9_kind_6_beside_the_blender_is_blended() { Counts_Down(33, 20); }
+    public void Chapter_9_kind_6_beside_the_blender_is_blended() { Counts_Down(33, 20); }
 
     [Fact]
-    public void C10_the_bud_cleared_flowers() { Counts_Down(37, 20, Line_Through((b, r, c) => b.Level == 1)); }
+    public void Chapter_10_the_bud_cleared_flowers() { Counts_Down(37, 20, Line_Through((b, r, c) => b.Level == 1)); }
 
     [Fact]
-    public void C11_clearing_spreads_the_solvent_until_no_mayonnaise_is_left()
+    public void Chapter_11_clearing_spreads_the_solvent_until_no_mayonnaise_is_left()
     {
         Game.Open_Level(41, 1);
         List<string> left = Play(30, () => On_Berries(b => b.my_Mayonaise != Mayonaise_Status.SLOVENT).Count(m => m).ToString());
@@ -113,14 +113,14 @@ public class Chapter_Tests_B
 
     /// <summary>Lines in the box's columns bring new berries down through it.</summary>
     [Fact]
-    public void C12_a_box_of_four_certified_berries_closes_and_flies_off() { Counts_Down(45, 30, Line_Through((b, r, c) => c == 3 || c == 4)); }
+    public void Chapter_12_a_box_of_four_certified_berries_closes_and_flies_off() { Counts_Down(45, 30, Line_Through((b, r, c) => c == 3 || c == 4)); }
 
     [Fact]
-    public void C13_a_bagged_berry_cleared_frees_its_bag() { Counts_Down(49, 30, Line_Through((b, r, c) => b.myChild != null)); }
+    public void Chapter_13_a_bagged_berry_cleared_frees_its_bag() { Counts_Down(49, 30, Line_Through((b, r, c) => b.myChild != null)); }
 
     /// <summary>Letters of cleared berries pass to the new berries of their column; seed 3 draws no BERRY at the start.</summary>
     [Fact]
-    public void C14_BERRY_spelled_in_neighbouring_cells_wins()
+    public void Chapter_14_BERRY_spelled_in_neighbouring_cells_wins()
     {
         Game.Open_Level(53, 3);
         List<string> letters = Play(20, () => On_Berries(b => b.myChild).Count(c => c != null).ToString());

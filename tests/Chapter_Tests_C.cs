@@ -1,5 +1,5 @@
-// C15-C21: each chapter's first level played from the menu to its end (snails, bugs, ladybirds,
-// spiders and webs, both together, letters to collect, butterflies).
+// Chapters 15-21: each chapter's first level played from the menu to its end (snails, bugs,
+// ladybirds, spiders and webs, both together, letters to collect, butterflies).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -82,7 +82,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C15_a_snail_crawled_to_the_bottom_row_counts()
+    public void Chapter_15_a_snail_crawled_to_the_bottom_row_counts()
     {
         Text counter = Open(57, 1);
         Assert.Equal("Snail", Child(8, 4).tag);
@@ -91,7 +91,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C16_bugs_spread_up_until_all_are_cleared()
+    public void Chapter_16_bugs_spread_up_until_all_are_cleared()
     {
         Text counter = Open(61, 1);
         Assert.Single(Cells("Bug"));
@@ -100,7 +100,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C17_berries_flying_past_wear_the_ladybird_down()
+    public void Chapter_17_berries_flying_past_wear_the_ladybird_down()
     {
         Text counter = Open(65, 1);
         LadyBird_Script bird = On<LadyBird_Script>(7, 4);
@@ -110,7 +110,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C18_the_spider_spins_webs_until_worn_down()
+    public void Chapter_18_the_spider_spins_webs_until_worn_down()
     {
         Text counter = Open(69, 1);
         Spider_Script spider = On<Spider_Script>(7, 6);
@@ -120,7 +120,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C19_webs_and_breeding_ladybirds_counted_apart()
+    public void Chapter_19_webs_and_breeding_ladybirds_counted_apart()
     {
         Text webs = Open(73, 1), birds = GameObject.Find("Condition_2").GetComponent<Text>();
         Assert.Equal("1", webs.text);
@@ -129,7 +129,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C20_letters_cleared_fill_the_mission_board()
+    public void Chapter_20_letters_cleared_fill_the_mission_board()
     {
         Open(77, 1);
         Char_Berry_Script[] slots = GameObject.Find("Board_Letters(Clone)").transform.Cast<Transform>().Select(t => t.GetComponent<Char_Berry_Script>()).ToArray();
@@ -140,7 +140,7 @@ public class Chapter_Tests_C
     }
 
     [Fact]
-    public void C21_a_cleared_butterfly_counts_down()
+    public void Chapter_21_a_cleared_butterfly_counts_down()
     {
         Text counter = Open(81, 1);
         Assert.Equal(10, Cells("Butte").Length);

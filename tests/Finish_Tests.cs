@@ -1,4 +1,4 @@
-// Scene_Finish (F1-F2) through the host: after a won and a lost level.
+// Scene_Finish through the host: after a won and a lost level.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Scene_Menu (M1-M5) through the host: the daily lives from the time service, the book stack,
+// Scene_Menu through the host: the daily lives from the time service, the book stack,
 // choosing a level, five turns for a video and the circling berries.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// P1: the rules of Player_Pref_Script, kept in the engine stand-in's PlayerPrefs file.
+// The rules of Player_Pref_Script, kept in the engine stand-in's PlayerPrefs file.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Settings and help (S1-S4), in the game and in the menu, through the host.
+// Settings and help, in the game and in the menu, through the host.
 using UnityEngine;
 using Xunit;
 
