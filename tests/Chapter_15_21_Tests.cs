@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Chapter_Tests_C
+public class Chapter_15_21_Tests
 {
     static GameObject Child(int r, int c)
     {

@@ -2,7 +2,7 @@
 using UnityEngine;
 using Xunit;
 
-public class Chapter_Tests_A
+public class Chapter_1_7_Tests
 {
     static string Move(int[] move)
     {

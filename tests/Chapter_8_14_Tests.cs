@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Chapter_Tests_B
+public class Chapter_8_14_Tests
 {
     static IEnumerable<T> On_Berries<T>(Func<Berry_Script, T> pick)
     {
